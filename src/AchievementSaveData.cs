@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class AchievementSaveData
+{
+    /// <summary>
+    /// Serialized into the player profile under the achievement id.
+    /// </summary>
+    public bool achieved;
+    public float completionPercentage;
+}

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+
+using UnityEngine;
+using UnityEngine.UI;
+
+using I2.Loc;
+
+public class CycleLanguage : MonoBehaviour
+{
+	[SerializeField]
+	private Text buttonText;
+
+	/// <summary>
+	/// Starts at 0 whatever language is active, so the first Cycle selects index 1.
+	/// </summary>
+	private int currentLanguage;
+
+	void Awake()
+	{
+		buttonText.text = LocalizationManager.CurrentLanguage;
+	}
+
+	public void Cycle()
+	{
+		List<string> languages = LocalizationManager.GetAllLanguages(true);
+	
+		// Wraps back to 0 after the last language. An empty list would divide by zero.
+		currentLanguage = (currentLanguage + 1) % languages.Count;
+	
+		buttonText.text = languages[currentLanguage];
+		LocalizationManager.CurrentLanguage = languages[currentLanguage];
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class DoubleJumpEnabler : MonoBehaviour {
+
+    #region Unity Callbacks
+
+    void OnTriggerEnter2D(Collider2D collision)
+    {
+        UpgradeGameDatabaseEntry upgradeEntry = GameDatabase.Instance.GetUpgrade(eGameDatabaseUpgrades.upgrade_jetboots);
+
+        // Whatever enters the trigger grants the upgrade, and the key check keeps Add from
+        // throwing on a duplicate.
+        if (!GameManager.GetMainPlayer().GetPlayerProfile().GetData().Upgrades.ContainsKey(upgradeEntry.ID))
+        {
+            GameManager.GetMainPlayer().GetPlayerProfile().GetData().Upgrades.Add(upgradeEntry.ID, true);
+        }
+    }
+
+    #endregion
+}

@@ -1,0 +1,50 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+public class InterpolateToActionClip : EntryActionClip {
+
+	[SerializeField] Vector3 offset = Vector3.zero;
+	[SerializeField] float interpolationSpeed = 1.0f;
+	[SerializeField] float initialScale = 0.7f;
+	[SerializeField] Vector3 interpolationMask = Vector3.one;
+
+	Vector3 originalPosition = Vector3.zero;
+
+	float currentTime = 0.0f;
+
+	public override void UpdateAction(Transform target) {
+
+		// A position with x exactly 0 is read as not yet captured, so a start at x = 0 is captured
+		// again on later frames.
+		if(originalPosition.x == 0.0f) {
+			originalPosition = target.transform.position;
+		}
+
+		currentTime += Time.deltaTime;
+
+		// This is a duration in seconds. A value of 0 gives Infinity, or NaN at the start, before
+		// clamping.
+		float percentComplete = Mathf.Clamp01(currentTime / interpolationSpeed);
+
+		Vector3 position = Vector3.Lerp(originalPosition,this.EntryTarget.position + offset,percentComplete);
+
+		// A mask of 1 on an axis moves along that axis. A mask of 0 keeps the target's current
+		// value on it. For example, a mask of (1,0,1) moves only x and z.
+		position = new Vector3(position.x * interpolationMask.x,position.y * interpolationMask.y,position.z * interpolationMask.z);
+		position += new Vector3(target.position.x * (1f - interpolationMask.x),target.position.y * (1 - interpolationMask.y),target.position.z * (1f -interpolationMask.z));
+
+		target.position = position;
+		target.localScale = Vector3.one * initialScale;
+
+	}
+
+	public override bool IsComplete(Transform target) {
+		return currentTime >= interpolationSpeed;
+	}
+
+	public override void Reset() {
+		this.currentTime = 0.0f;
+		this.originalPosition = Vector3.zero;
+	}
+
+}
