@@ -11,7 +11,7 @@ using UnityEngine;
 public class EnumList <EnumType, ValueType> where EnumType : struct, IComparable, IConvertible, IFormattable
 {
 	[SerializeField]
-	private ValueType[] values = new ValueType[System.Linq.Enumerable.Max(Enum.GetValues(typeof(EnumType)).Cast<int>())];
+	private ValueType[] values = new ValueType[System.Linq.Enumerable.Max(Enum.GetValues(typeof(EnumType)).Cast<int>()) + 1];
 
 	/// <summary>
 	/// Length property. Used to get the total length of the array.
