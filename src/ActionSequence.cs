@@ -30,7 +30,7 @@ public class ActionSequence {
 	/// <summary>
 	/// The clips are copied into the queue in order. An empty list makes the first Update throw.
 	/// </summary>
-	public ActionSequence(IEnumerable<ActionClip> actions) {
+	public ActionSequence(params ActionClip[] actions) {
 		actionQueue.AddRange(actions);
 	}
 

@@ -80,7 +80,7 @@ public class Catapult : Pawn
         // Play slime particles and sound
         animationController.PlayAnimation(eAnimations.Attack, 1.0f);
         catapultSound.Play(eSoundTypes.Catapult);
-        if(GameManager.SelectedLevel != eLevels.Level1_1)
+        if(GameManager.SelectedLevel != eGameDatabaseLevels.level_prehistory01)
         {
             catapultSound.Play(eSoundTypes.TutorialGoodPlayVO);
         }

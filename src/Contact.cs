@@ -37,7 +37,7 @@ public class Contact {
     /// <summary>
     /// What is the movement state of this contact?
     /// </summary>
-    private eMoveState movementState = eMoveState.Unknown;
+    private eMoveState movementState = eMoveState.None;
     
     /// <summary>
     /// What is the phase of the contact?
@@ -149,7 +149,7 @@ public class Contact {
         this.id = id;
         this.phase = phase;
         this.lifetime = lifetime;
-        this.movementState = eMoveState.Unknown;
+        this.movementState = eMoveState.None;
         // The start is reset to the new position, so LifetimeMagnitude begins at 0 each time the
         // contact is reused.
         startPosition = this.screenPosition;

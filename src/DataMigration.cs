@@ -13,7 +13,7 @@ public class DataMigration
     public string Version { get { return version; } set { version = value; } }
     public List<string> ObsoleteVersions { get { return obsoleteVersions; } set { obsoleteVersions = value; } }
 
-    public DataMigration(string version, List<string> obsoleteVersions, MigrateDataDelegate onMigrateData)
+    public DataMigration(string version, List<string> obsoleteVersions = null, MigrateDataDelegate onMigrateData = null)
     {
         this.version = version;
         this.obsoleteVersions = obsoleteVersions;

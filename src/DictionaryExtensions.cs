@@ -6,7 +6,7 @@ public static class DictionaryExtensions
 	/// An existing entry is left unchanged, and the passed value is discarded even though the
 	/// caller already built it.
 	/// </summary>
-	public static void AddIfNotPresent<Key, Value>(this Dictionary<Key, Value> dic, Key key, Value value)
+	public static void AddIfNotPresent<Key, Value>(this Dictionary<Key, Value> dic, Key key, Value value = default(Value))
 	{
 		if (!dic.ContainsKey(key))
 		{

@@ -291,7 +291,7 @@ public class GameMode : MonoBehaviour
             // tutorial level gets its own clip.
             if(!playedRunningOutOfTimeSound && LevelInfos[0].PlayTimeLeftWarning && gameState.Timer.TimeLeft < LevelInfos[0].TimeToWarnPlayer)
             {
-                if(GameManager.SelectedLevel == eGameDatabaseLevels.level1)
+                if(GameManager.SelectedLevel == eGameDatabaseLevels.level_tutorial)
                 {
                     soundPlayer.Play(eSoundTypes.TutorialTimeRunningOut);
                 }
@@ -394,7 +394,7 @@ public class GameMode : MonoBehaviour
             {
                 node.SpawnType = eFactoryObjects.CaptainManPawn;
             }
-            else if (selectedCharacter == eGameDatabaseCharacters.character_kid)
+            else if (selectedCharacter == eGameDatabaseCharacters.character_kiddanger)
             {
                 node.SpawnType = eFactoryObjects.KidDangerPawn;
             }
@@ -512,7 +512,7 @@ public class GameMode : MonoBehaviour
 
     protected virtual void PlaySuccessSound()
     {
-        if(GameManager.SelectedLevel == eGameDatabaseLevels.level1)
+        if(GameManager.SelectedLevel == eGameDatabaseLevels.level_tutorial)
         {
             soundPlayer.Play(eSoundTypes.TutorialSuccessVO);
         }
@@ -746,9 +746,9 @@ public class GameMode : MonoBehaviour
     private void OnSceneLoaded(Scene scene, LoadSceneMode loadSceneMode)
     {
         Debug.Log("Game Mode scene loaded: " + scene.name);
-        // Scenes are only counted while in the Loading state. Loads at any other time still
+        // Scenes are only counted while in the EnteringScene state. Loads at any other time still
         // disable gameplay input below.
-        if (gameState.StateMachine.CurrentState == eGameState.Loading)
+        if (gameState.StateMachine.CurrentState == eGameState.EnteringScene)
         {
             // The build index is cast to eScene, so eScene values must equal the scenes' build
             // indices for a load to be counted.

@@ -21,7 +21,7 @@ public static class MathUtilities
 	/// Converts a vector3 to a vector2.
 	/// </summary>
 	/// <param name="source">Vector3.</param>
-	public static Vector2 ToVector2(Vector3 source)
+	public static Vector2 ToVector2(this Vector3 source)
 	{
 		// z is dropped.
 		return new Vector2(source.x, source.y);

@@ -31,7 +31,7 @@ public class PlayerBossVO : MonoBehaviour
         // A newly supported character needs a case in all three methods.
         switch (GameManager.SelectedCharacter)
         {
-            case eGameDatabaseCharacters.kyledeanson:
+            case eGameDatabaseCharacters.character_kiddanger:
                 soundPlayer.Play(eSoundTypes.KDTauntBossVO);
                 break;
             case eGameDatabaseCharacters.character_captainman:
@@ -47,7 +47,7 @@ public class PlayerBossVO : MonoBehaviour
     {
         switch (GameManager.SelectedCharacter)
         {
-            case eGameDatabaseCharacters.kyledeanson:
+            case eGameDatabaseCharacters.character_kiddanger:
                 soundPlayer.Play(eSoundTypes.KDBeatBossVO);
                 break;
             case eGameDatabaseCharacters.character_captainman:
@@ -66,7 +66,7 @@ public class PlayerBossVO : MonoBehaviour
     {
         switch (GameManager.SelectedCharacter)
         {
-            case eGameDatabaseCharacters.kyledeanson:
+            case eGameDatabaseCharacters.character_kiddanger:
                 soundPlayer.Play(eSoundTypes.KDBossCrashVO);
                 break;
             case eGameDatabaseCharacters.character_captainman:

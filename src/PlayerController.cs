@@ -536,7 +536,7 @@ public class PlayerController : PawnController
         isControllerActive = true;
         Pawn.Run();
 
-        if( GameManager.SelectedLevel != eLevels.Level_0 && !isInputLocked)
+        if( GameManager.SelectedLevel != eGameDatabaseLevels.level_tutorial && !isInputLocked)
         {
             Pawn.SoundEffects.Play(eSoundTypes.GoVO);
         }
@@ -1181,7 +1181,7 @@ public class PlayerController : PawnController
         slideStartTime = Time.time;
         Pawn.SoundEffects.Play(eSoundTypes.SlideVO);
 
-        if (UnityEngine.Random.Range(0.0f, 1.0f) < slideVOFrequency && GameManager.SelectedLevel != eLevels.Level_0) {
+        if (UnityEngine.Random.Range(0.0f, 1.0f) < slideVOFrequency && GameManager.SelectedLevel != eGameDatabaseLevels.level_tutorial) {
             controllerSoundPlayer.Play(eSoundTypes.TutorialSlideCongratulationsVO);
         }
     }
@@ -1489,7 +1489,7 @@ public class PlayerController : PawnController
         Pawn.Velocity = new Vector2(Pawn.Velocity.x, 0);
 
         Pawn.BeginQuickFall();
-        if (UnityEngine.Random.Range(0.0f, 1.0f) < quickfallVOFrequency && GameManager.SelectedLevel != eLevels.Level_0) {
+        if (UnityEngine.Random.Range(0.0f, 1.0f) < quickfallVOFrequency && GameManager.SelectedLevel != eGameDatabaseLevels.level_tutorial) {
             controllerSoundPlayer.Play(eSoundTypes.TutorialDiveVO);
         }
     }

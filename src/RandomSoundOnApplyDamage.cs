@@ -38,7 +38,7 @@ public class RandomSoundOnApplyDamage : MonoBehaviour
 
 		// With the default 0.25 about one enable in four plays the sound. Never plays in the
 		// tutorial.
-		if ( Random.Range( 0f, 1f ) < chanceOfPlaying && GameManager.SelectedLevel != eLevels.Tutorial )
+		if ( Random.Range( 0f, 1f ) < chanceOfPlaying && GameManager.SelectedLevel != eGameDatabaseLevels.level_tutorial )
 		{
 			soundPlayer.Play( soundToPlay );
 		}

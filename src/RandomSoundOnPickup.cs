@@ -24,7 +24,7 @@ public class RandomSoundOnPickup : MonoBehaviour
 	private void OnPickup( Pickup pickup )
 	{
 		// Rolls again on each pickup; a chance of 1 always plays outside the tutorial.
-		if ( Random.Range( 0f, 1f ) < chanceOfPlaying && GameManager.SelectedLevel != eLevels.Tutorial )
+		if ( Random.Range( 0f, 1f ) < chanceOfPlaying && GameManager.SelectedLevel != eGameDatabaseLevels.level_tutorial )
 		{
 			soundPlayer.Play( soundToPlay );
 		}

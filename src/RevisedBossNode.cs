@@ -348,7 +348,7 @@ public class RevisedBossNode : MonoBehaviour
 
     public void BeginBattle()
     {
-        if (GameManager.SelectedCharacter == GameManager.CharacterType.Kid)
+        if (GameManager.SelectedCharacter == eGameDatabaseCharacters.character_kiddanger)
             soundPlayer.Play(eSoundTypes.BossIntroductionKidDangerVO);
         else
             soundPlayer.Play(eSoundTypes.BossIntroductionCaptainManVO);

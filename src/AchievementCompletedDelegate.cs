@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when an achievement is completed.
+/// </summary>
+public delegate void AchievementCompletedDelegate(Achievement achievement);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Asked by an idle action whether it is complete.
+/// </summary>
+public delegate bool ActionCompletionDelegate();

@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when an achievement condition is met.
+/// </summary>
+public delegate void ConditionAchievedDelegate();

@@ -1,0 +1,26 @@
+using UnityEngine;
+using DeltaDNA;
+
+/// <summary>
+/// Starts the DeltaDNA analytics SDK; GameManager and PlayerProfile record their events through it
+/// afterwards.
+/// </summary>
+public class DeltaDNAInit : MonoBehaviour
+{
+    #region Methods
+
+    private void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+
+    /// <summary>
+    /// Static, so it can run without an instance.
+    /// </summary>
+    public static void Initialize()
+    {
+        DDNA.Instance.StartSDK();
+    }
+
+    #endregion
+}

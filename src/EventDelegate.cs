@@ -1,0 +1,4 @@
+/// <summary>
+/// A plain event without arguments.
+/// </summary>
+public delegate void EventDelegate();

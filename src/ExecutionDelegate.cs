@@ -1,0 +1,4 @@
+/// <summary>
+/// The action of a timed command.
+/// </summary>
+public delegate void ExecutionDelegate();

@@ -1,0 +1,7 @@
+/// <summary>
+/// Something that can take damage. Returns true when the damage was applied.
+/// </summary>
+public interface IDamageable
+{
+    bool ApplyDamage(DamageData damageData, bool ignoreDamageScale);
+}

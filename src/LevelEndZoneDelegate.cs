@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when the player reaches a level end zone.
+/// </summary>
+public delegate void LevelEndZoneDelegate();

@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when a level, or its object pools, have finished loading.
+/// </summary>
+public delegate void LevelLoadingCompleteDelegate();

@@ -1,0 +1,4 @@
+/// <summary>
+/// A plain game event without arguments.
+/// </summary>
+public delegate void OnEventDelegate();

@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when a pickup of type T is collected.
+/// </summary>
+public delegate void PickupDelegate<T>(T pickup);

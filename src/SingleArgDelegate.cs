@@ -1,0 +1,4 @@
+/// <summary>
+/// An event with one argument.
+/// </summary>
+public delegate void SingleArgDelegate<T>(T value);

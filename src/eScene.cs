@@ -1,0 +1,47 @@
+/// <summary>
+/// Scenes by build index, in the order of the project settings' scene list; level entries
+/// store these names as their primary and auxiliary scenes.
+/// </summary>
+public enum eScene
+{
+    Splashscreen = 0,
+    Boot,
+    Downloader,
+    Entry,
+    MainMenu,
+    LevelSelect,
+    Store,
+    Tutorial,
+    FinalScreen,
+    Empty,
+    Prehistory01,
+    Prehistory02,
+    Prehistory03,
+    PrehistoryBoss,
+    PrehistoryBackground,
+    Western01,
+    Western02,
+    Western03,
+    WesternBoss,
+    WesternBackground,
+    Medieval01,
+    Medieval02,
+    Medieval03,
+    MedievalBoss,
+    MedievalBackground,
+    Pirate01,
+    Pirate02,
+    Pirate03,
+    PirateBoss,
+    PirateBackground,
+    Future01,
+    Future02,
+    Future03,
+    FutureBoss,
+    FutureBackground,
+    Groovetopia01,
+    Groovetopia02,
+    Groovetopia03,
+    GroovetopiaBoss,
+    GroovetopiaBackground
+}

@@ -1,0 +1,45 @@
+// Stand-in for the Super Tilemap Editor plug-in (CreativeSpore.SuperTilemapEditor): the tilemap
+// component, as a holder of its cell size and grid extent. No tiles are built or drawn.
+using UnityEngine;
+
+namespace CreativeSpore.SuperTilemapEditor
+{
+    /// <summary>
+    /// A grid of cells of <see cref="CellSize"/>; its tiles cover the cells from
+    /// (<c>m_minGridX</c>, <c>m_minGridY</c>) to (<c>m_maxGridX</c>, <c>m_maxGridY</c>) inclusive.
+    /// </summary>
+    public class Tilemap : MonoBehaviour
+    {
+        [SerializeField]
+        private Vector2 m_cellSize = new Vector2(1f, 1f);
+
+        [SerializeField]
+        private int m_minGridX;
+
+        [SerializeField]
+        private int m_minGridY;
+
+        [SerializeField]
+        private int m_maxGridX;
+
+        [SerializeField]
+        private int m_maxGridY;
+
+        public Vector2 CellSize
+        {
+            get { return m_cellSize; }
+            set { m_cellSize = value; }
+        }
+
+        /// <summary>The local-space box of the used cells (z size 0).</summary>
+        public Bounds MapBounds
+        {
+            get
+            {
+                Vector3 min = new Vector3(m_minGridX * m_cellSize.x, m_minGridY * m_cellSize.y, 0f);
+                Vector3 max = new Vector3((m_maxGridX + 1) * m_cellSize.x, (m_maxGridY + 1) * m_cellSize.y, 0f);
+                return new Bounds((min + max) * 0.5f, max - min);
+            }
+        }
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for the engine's math type UnityEngine.Keyframe: one key of an AnimationCurve.
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>A curve key: time, value and the slopes going in and out of it.</summary>
+    [Serializable]
+    public struct Keyframe
+    {
+        public float time;
+        public float value;
+        public float inTangent;
+        public float outTangent;
+
+        public Keyframe(float time, float value)
+        {
+            this.time = time;
+            this.value = value;
+            inTangent = 0f;
+            outTangent = 0f;
+        }
+
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            this.time = time;
+            this.value = value;
+            this.inTangent = inTangent;
+            this.outTangent = outTangent;
+        }
+    }
+}

@@ -1,0 +1,44 @@
+// Stand-in for the engine's math type UnityEngine.Random: a seedable random source over System.Random.
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// The engine's global random numbers, backed by System.Random. Starts from seed 0 so runs repeat;
+    /// InitState reseeds.
+    /// </summary>
+    public static class Random
+    {
+        private static System.Random generator = new System.Random(0);
+
+        /// <summary>Restarts the sequence from <paramref name="seed"/>.</summary>
+        public static void InitState(int seed)
+        {
+            generator = new System.Random(seed);
+        }
+
+        /// <summary>A float in [0, 1].</summary>
+        public static float value => (float)generator.NextDouble();
+
+        /// <summary>A float between min and max, both inclusive.</summary>
+        public static float Range(float min, float max)
+        {
+            return min + (max - min) * value;
+        }
+
+        /// <summary>An int from min (inclusive) to max (exclusive); min when they are equal.</summary>
+        public static int Range(int min, int max)
+        {
+            if (max > min)
+            {
+                return min + generator.Next(max - min);
+            }
+            if (max < min)
+            {
+                // Reversed bounds: (max, min], as the engine gives.
+                return min - generator.Next(min - max);
+            }
+            return min;
+        }
+    }
+}
