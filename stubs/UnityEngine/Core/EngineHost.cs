@@ -65,6 +65,7 @@ namespace UnityEngine
             Application.isFocused = true;
             Resources.ClearCache();
             ProjectSettings.Reload();
+            Physics2D.ResetState();
             PlayerPrefs.Unload();
             SceneManager.Reset();
             inFrame = false;

@@ -7,13 +7,15 @@ namespace UnityEngine
 {
     /// <summary>
     /// Settings from &lt;AppContext.BaseDirectory&gt;/Resources/ProjectSettings.json:
-    /// {"version": "...", "scenes": [...], "layers": [... 32 max, index = layer], "tags": [...], "sortingLayers": [...]}.
+    /// {"version": "...", "scenes": [...], "layers": [... 32 max, index = layer], "tags": [...], "sortingLayers": [...],
+    /// "layerCollisionIgnores": [["LayerA", "LayerB"], ...]}.
     /// </summary>
     static class ProjectSettings
     {
         static bool loaded;
         static string version;
         static List<string> scenes, layers, tags, sortingLayers;
+        static List<string[]> layerCollisionIgnores;
 
         public static string Version => Get(ref version);
 
@@ -26,6 +28,9 @@ namespace UnityEngine
         public static List<string> Tags => Get(ref tags);
 
         public static List<string> SortingLayers => Get(ref sortingLayers);
+
+        /// <summary>Pairs of layer names that do not collide (the physics layer matrix).</summary>
+        public static List<string[]> LayerCollisionIgnores => Get(ref layerCollisionIgnores);
 
         static T Get<T>(ref T field)
         {
@@ -52,6 +57,7 @@ namespace UnityEngine
             }
             tags = Strings(json["tags"]);
             sortingLayers = Strings(json["sortingLayers"]);
+            layerCollisionIgnores = json["layerCollisionIgnores"] is JArray pairs ? pairs.ToObject<List<string[]>>() : new List<string[]>();
         }
 
         static List<string> Strings(JToken token) => token is JArray a ? a.ToObject<List<string>>() : new List<string>();

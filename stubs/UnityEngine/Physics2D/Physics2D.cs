@@ -46,12 +46,16 @@ namespace UnityEngine
             return (ignoredLayers[layer1] & (1 << layer2)) != 0;
         }
 
-        /// <summary>EngineHost.Reset: default gravity and settings, no ignored layer pairs, no contacts.</summary>
+        /// <summary>EngineHost.Reset: default gravity and settings, the settings' ignored layer pairs, no contacts.</summary>
         internal static void ResetState()
         {
             gravity = DefaultGravity;
             queriesHitTriggers = true;
             Array.Clear(ignoredLayers, 0, ignoredLayers.Length);
+            foreach (string[] pair in ProjectSettings.LayerCollisionIgnores)
+            {
+                IgnoreLayerCollision(LayerMask.NameToLayer(pair[0]), LayerMask.NameToLayer(pair[1]));
+            }
             contacts.Clear();
         }
 
