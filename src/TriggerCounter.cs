@@ -20,16 +20,17 @@ public class TriggerCounter : MonoBehaviour
     #region Methods
 
     /// <summary>
-    /// True if a collider now inside the trigger passes the filter. Destroyed and disabled colliders
-    /// are dropped first.
+    /// True if a collider now inside the trigger passes the filter. Destroyed colliders are dropped;
+    /// disabled ones are skipped until physics reports their exit.
     /// </summary>
     public bool IsOverlapping(Func<Collider2D, bool> filter)
     {
-        overlappingColliders.RemoveAll(collider => collider == null || !collider.isActiveAndEnabled);
+        overlappingColliders.RemoveAll(collider => collider == null);
 
         for (int i = 0; i < overlappingColliders.Count; i++)
         {
-            if (filter(overlappingColliders[i]))
+            Collider2D collider = overlappingColliders[i];
+            if (collider.isActiveAndEnabled && filter(collider))
             {
                 return true;
             }
@@ -52,7 +53,8 @@ public class TriggerCounter : MonoBehaviour
     }
 
     /// <summary>
-    /// A deactivated trigger loses its contacts; they enter again once it is active.
+    /// A deactivated trigger is not told of exits, so it forgets its contacts; they enter again once
+    /// it is active.
     /// </summary>
     private void OnDisable()
     {

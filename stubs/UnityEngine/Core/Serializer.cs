@@ -159,13 +159,19 @@ namespace UnityEngine
 
         /// <summary>
         /// As the engine's serializer leaves no serialized field null: null strings become "", null arrays and lists
-        /// empty, null [Serializable] class values new instances (nested up to a depth of 7).
+        /// empty, null [Serializable] class values new instances, also inside [Serializable] structs (nested up to a depth of 7).
         /// </summary>
         public static void FillDefaults(object target, int depth = 0)
         {
             foreach (FieldInfo f in DataFields(target.GetType()))
             {
                 Type t = f.FieldType;
+                if (t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.IsSerializable && depth < 7)
+                {
+                    object boxed = f.GetValue(target);
+                    FillDefaults(boxed, depth + 1);
+                    f.SetValue(target, boxed);
+                }
                 if (typeof(Object).IsAssignableFrom(t) || t.IsValueType)
                 {
                     continue;

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Plays a level as the engine would: the level's scenes hold the test level (tests/Resources/Scenes/Level.json:
+/// LevelInfo with its timers and animations, a player spawn node, ground and an end zone), LevelManager loads
+/// the primary scene, and the countdown clip's SetGameInProgress event starts play.
+/// </summary>
+public static class LevelHarness
+{
+    /// <summary>Boots, loads the level for the character and runs it to InProgress; returns the running game mode.</summary>
+    public static GameMode Play(eGameDatabaseLevels level, eGameDatabaseCharacters character)
+    {
+        GameMode gameMode = Load(level, character);
+        gameMode.SendMessage("SetGameInProgress");
+        EngineHost.RunFrame();
+        return gameMode;
+    }
+
+    /// <summary>Boots and loads the level for the character up to the countdown (WaitingToStartGame).</summary>
+    public static GameMode Load(eGameDatabaseLevels level, eGameDatabaseCharacters character)
+    {
+        Harness.Boot();
+        LevelGameDatabaseEntry entry = GameDatabase.Instance.GetLevel(level);
+        Harness.SceneFromPrefab(entry.PrimaryScene, "Scenes/Level");
+        GameManager.SelectedLevel = level;
+        GameManager.SelectedCharacter = character;
+        LevelManager.Instance.LoadLevel(entry.PrimaryScene);
+        EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel(), 3000);
+        return GameManager.ActiveGameMode;
+    }
+
+    /// <summary>The player's controller in the running game.</summary>
+    public static PlayerController Player
+    {
+        get { return GameManager.ActiveGameMode.GameState.PlayerStates[0].PlayerController; }
+    }
+}
