@@ -24,7 +24,7 @@ public static class Harness
 
     /// <summary>
     /// A fresh engine and profile folder, and the game's static state as at process start (the game
-    /// keeps managers, singletons and events in statics that outlive the engine's objects).
+    /// keeps managers, singletons, lists and events in statics that outlive the engine's objects).
     /// </summary>
     public static void Reset()
     {
@@ -35,15 +35,25 @@ public static class Harness
         {
             foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                if (!field.IsLiteral && !field.IsInitOnly && (typeof(Delegate).IsAssignableFrom(field.FieldType) || typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType)))
+                if (field.IsLiteral || field.IsInitOnly)
+                {
+                    continue;
+                }
+                if (typeof(Delegate).IsAssignableFrom(field.FieldType) || typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
                 {
                     field.SetValue(null, null);
+                }
+                else if (field.GetValue(null) is System.Collections.IList list && !list.IsFixedSize)
+                {
+                    list.Clear();
+                }
+                else if (field.GetValue(null) is System.Collections.IDictionary dictionary)
+                {
+                    dictionary.Clear();
                 }
             }
         }
         SetStatic(typeof(GameManager), "firstInit", false);
-        GameManager.PlayerInfos.Clear();
-        GameManager.Statistics.Clear();
     }
 
     /// <summary>Resets, then starts the game as the boot scene does: IntroController and the achievements list.</summary>
