@@ -731,7 +731,6 @@ public class GameMode : MonoBehaviour
         SaveData data = GameManager.GetMainPlayer().GetPlayerProfile().GetData();
         // The emblem entry for this character and level is created if absent before its flags are
         // read. The success screen therefore receives the flags as they were before this run.
-        // SaveLevelData indexes this entry directly and relies on it existing.
         data.LevelEmblems.AddIfNotPresent(GameManager.SelectedCharacter, new EmblemFlags());
         data.LevelEmblems[GameManager.SelectedCharacter].InitializeKey(LevelEntry.ID);
         machine.ProvidePreviousState(data.LevelEmblems[GameManager.SelectedCharacter].ToBoolArray(LevelEntry.ID));
@@ -947,13 +946,13 @@ public class GameMode : MonoBehaviour
     {
         SaveData data = GameManager.PlayerInfos[0].GetPlayerProfile().GetData();
 
-        if(OnCoinsCollectedPercentage != null)
+        if(OnCoinsCollectedPercentage != null && LevelInfos[0].CoinCount > 0)
         {
             // These are ratios from 0 to 1. For example, 15 coins of 20 gives 0.75.
             OnCoinsCollectedPercentage((float)LevelScoring.CollectedCoinCount / (float)LevelInfos[0].CoinCount);
         }
 
-        if(OnEnemiesDefeatedPercentage != null)
+        if(OnEnemiesDefeatedPercentage != null && LevelInfos[0].EnemyCount > 0)
         {
             OnEnemiesDefeatedPercentage((float)LevelScoring.DefeatedEnemiesCount / (float)LevelInfos[0].EnemyCount);
         }
@@ -969,6 +968,7 @@ public class GameMode : MonoBehaviour
         string levelClearKey = levelEntry.ID;
 
         // The key is initialized before the flags below are read by index.
+        data.LevelEmblems.AddIfNotPresent(GameManager.SelectedCharacter, new EmblemFlags());
         data.LevelEmblems[GameManager.SelectedCharacter].InitializeKey(levelClearKey); // created the key
         if (LevelScoring.Emblems != null)
         {
