@@ -1,16 +1,19 @@
-// Stand-in for the Upsight marketing SDK (Upsight): the callbacks the SDK raises. No ad is shown,
-// so a reward is raised only when a test calls GrantRewardForTest.
-using System;
+// Stand-in for the Upsight marketing SDK (Upsight): the reward callback the SDK makes into the game. No ad
+// is shown, so a reward is granted only when a test calls GrantRewardForTest.
+using UnityEngine;
 
-/// <summary>Events raised by the SDK.</summary>
+/// <summary>The SDK's calls into the game.</summary>
 public static class UpsightManager
 {
-    /// <summary>Raised when a billboard grants a reward.</summary>
-    public static event Action<UpsightReward> RewardReceived;
-
-    /// <summary>Test hook: raises <see cref="RewardReceived"/> with that reward, as a watched ad would.</summary>
+    /// <summary>
+    /// Test hook: a watched ad grants that reward. The SDK calls into the game by message name,
+    /// "OnRewardReceived" with the reward, on every active object.
+    /// </summary>
     public static void GrantRewardForTest(UpsightReward reward)
     {
-        RewardReceived?.Invoke(reward);
+        foreach (GameObject receiver in Object.FindObjectsOfType<GameObject>())
+        {
+            receiver.SendMessage("OnRewardReceived", reward, SendMessageOptions.DontRequireReceiver);
+        }
     }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
         LinuxEditor = 16,
     }
 
-    /// <summary>Application facts: version from the settings, always focused, no network; Quit and OpenURL are logged.</summary>
+    /// <summary>Application facts: version from the settings, always focused, no network unless the host sets it; Quit and OpenURL are logged.</summary>
     public static class Application
     {
         public static string version => ProjectSettings.Version;
@@ -22,7 +22,8 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
+        /// <summary>NotReachable unless the host says otherwise (EngineHost.SetInternetReachability).</summary>
+        public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.NotReachable;
 
         public static SystemLanguage systemLanguage => SystemLanguage.English;
 

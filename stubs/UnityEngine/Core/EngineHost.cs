@@ -63,6 +63,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Application.isFocused = true;
+            Application.internetReachability = NetworkReachability.NotReachable;
             Resources.ClearCache();
             ProjectSettings.Reload();
             Physics2D.ResetState();
@@ -164,6 +165,9 @@ namespace UnityEngine
             Application.isFocused = focused;
             Lifecycle.BroadcastToActive("OnApplicationFocus", focused);
         }
+
+        /// <summary>Sets what Application.internetReachability reports (NotReachable after Reset).</summary>
+        public static void SetInternetReachability(NetworkReachability reachability) => Application.internetReachability = reachability;
 
         internal static void RaiseLog(LogType type, string message) => LogMessage?.Invoke(type, message);
     }
