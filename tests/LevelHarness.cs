@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -8,20 +9,34 @@ using UnityEngine;
 public static class LevelHarness
 {
     /// <summary>Boots, loads the level for the character and runs it to InProgress; returns the running game mode.</summary>
-    public static GameMode Play(eGameDatabaseLevels level, eGameDatabaseCharacters character)
+    public static GameMode Play(eGameDatabaseLevels level, eGameDatabaseCharacters character, Action<GameObject> onPlayerSpawn = null, params eGameDatabaseUpgrades[] bought)
     {
-        GameMode gameMode = Load(level, character);
+        GameMode gameMode = Load(level, character, onPlayerSpawn, bought);
         gameMode.SendMessage("SetGameInProgress");
         EngineHost.RunFrame();
         return gameMode;
     }
 
-    /// <summary>Boots and loads the level for the character up to the countdown (WaitingToStartGame).</summary>
-    public static GameMode Load(eGameDatabaseLevels level, eGameDatabaseCharacters character)
+    /// <summary>
+    /// Boots, buys the upgrades and loads the level for the character up to the countdown (WaitingToStartGame).
+    /// <paramref name="onPlayerSpawn"/> sees the player's pawn as it spawns, before it is possessed.
+    /// </summary>
+    public static GameMode Load(eGameDatabaseLevels level, eGameDatabaseCharacters character, Action<GameObject> onPlayerSpawn = null, params eGameDatabaseUpgrades[] bought)
     {
         Harness.Boot();
+        foreach (eGameDatabaseUpgrades upgrade in bought)
+        {
+            GameManager.GetMainPlayer().GetPlayerProfile().GetData().Upgrades[upgrade.ToString()] = true;
+        }
         LevelGameDatabaseEntry entry = GameDatabase.Instance.GetLevel(level);
-        Harness.SceneFromPrefab(entry.PrimaryScene, "Scenes/Level");
+        EngineHost.RegisterSceneBuilder(entry.PrimaryScene.ToString(), scene =>
+        {
+            GameObject levelObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/Level"));
+            if (onPlayerSpawn != null)
+            {
+                levelObject.GetComponentInChildren<SpawnNode>().OnSpawnComplete += (pawn, node) => onPlayerSpawn(pawn);
+            }
+        });
         GameManager.SelectedLevel = level;
         GameManager.SelectedCharacter = character;
         LevelManager.Instance.LoadLevel(entry.PrimaryScene);

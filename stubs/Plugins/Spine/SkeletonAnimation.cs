@@ -26,9 +26,11 @@ namespace Spine.Unity
         [System.NonSerialized]
         private Skeleton skeleton;
 
+        /// <summary>The skeleton starts dressed in its data's "default" skin, the base outfit that skins are layered on.</summary>
         public SkeletonAnimation()
         {
             skeleton = new Skeleton(new SkeletonData());
+            skeleton.SetSkin("default");
             state = new Spine.AnimationState(skeleton.data);
         }
 
