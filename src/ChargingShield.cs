@@ -184,7 +184,8 @@ public class ChargingShield : Powerup, IPoolable {
                 Velocity = new Vector2(controller.Pawn.Velocity.x, 0f),
                 ID = 0
             };
-            pawn.ApplyDamage(damageData, true);
+            if (pawn != null)
+                pawn.ApplyDamage(damageData, true);
         }
     }
 

@@ -149,13 +149,13 @@ public class DartGlove : Powerup, IPoolable {
                 var dartDir = new Vector2(Mathf.Cos(finalAngle * Mathf.Deg2Rad), Mathf.Sin(finalAngle * Mathf.Deg2Rad));
                 
                 // Start the coroutine for throwing a dart
-                StartCoroutine(ThrowDart(dartDir, finalAngle, throwDelay));
+                controller.StartCoroutine(ThrowDart(dartDir, finalAngle, throwDelay));
             }
 
             // If we've fired off all of our darts, turn off this powerup.
             if (dartCount <= 0) {
-                // Runs after the ThrowDart coroutines start; if pooling deactivates this object,
-                // Unity stops those coroutines and the last burst may never be thrown.
+                // The darts are thrown by the controller's coroutines, so pooling this glove does
+                // not stop the last burst.
                 DisablePowerup();
             }
         }

@@ -141,6 +141,7 @@ public class Firework : MonoBehaviour {
 		Effect explosionEffect = (explosionEffectGO.GetComponent (typeof(Effect))) as Effect;
 		explosionEffect.Play();
 			
+		launching = false;
 		fireworkPawn.ReturnToPool();
 	}
     #endregion

@@ -45,7 +45,7 @@ public class Trampoline : MonoBehaviour
     {
         //If the other collider does not contain the correct
         //tag then we do not have a player
-        if (!pawn.IsDead && other.transform.root.CompareTag("Player"))
+        if ((pawn == null || !pawn.IsDead) && other.transform.root.CompareTag("Player"))
         {
             CharacterPawn otherPawn = other.GetComponent<CharacterPawn>();
 

@@ -51,5 +51,7 @@ public enum eFactoryObjects
     FlyingAI,
     ForwardAI,
     PointToPointAI,
-    JumpAI
+    JumpAI,
+    PinataAI,
+    Firework
 }
