@@ -110,10 +110,11 @@ public class SongPlayer : MonoBehaviour
 			return;
 		}
 
-		// Only clears the flag; the first layer is not started here when the begin stinger ends.
+		// A begin stinger hands over to the first layer; after an end stinger the song is stopped.
 		if ( isStingerPlaying && !stingerPlayer.IsPlaying() )
 		{
 			isStingerPlaying = false;
+			if ( isSongPlaying ) PlaySingle( 0 );
 		}
 	}
 

@@ -15,7 +15,12 @@ static class G4
     /// <summary>Boots, buys the upgrades, loads the level and runs it to InProgress; returns the player's controller.</summary>
     public static PlayerController Play(Action<GameObject> onPlayerSpawn, params eGameDatabaseUpgrades[] bought)
     {
-        LevelHarness.Play(eGameDatabaseLevels.level_prehistory01, eGameDatabaseCharacters.character_kiddanger, onPlayerSpawn, bought);
+        Action<LevelInfo> build = null;
+        if (onPlayerSpawn != null)
+        {
+            build = level => level.GetComponentInChildren<SpawnNode>().OnSpawnComplete += (pawn, node) => onPlayerSpawn(pawn);
+        }
+        LevelHarness.Play(eGameDatabaseLevels.level_prehistory01, eGameDatabaseCharacters.character_kiddanger, build, bought);
         return LevelHarness.Player;
     }
 

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using Xunit;
 
 /// <summary>J27: the editor helpers that run as code.</summary>
@@ -19,5 +21,39 @@ public class EditorHelperTests
         list[eProbe.Last] = 7;
         Assert.Equal(7, list[eProbe.Last]);
         Assert.Equal(3, list.Length);
+    }
+
+    [Theory]
+    [InlineData(eConditionalHideDataType.EnumFlag, new[] { 5 }, 4, true)]
+    [InlineData(eConditionalHideDataType.EnumFlag, new[] { 5 }, 2, false)]
+    [InlineData(eConditionalHideDataType.Integer, new[] { 3, 4 }, 4, true)]
+    [InlineData(eConditionalHideDataType.Integer, new[] { 3, 4 }, 7, false)]
+    [InlineData(eConditionalHideDataType.Enum, new int[0], 0, false)]
+    [InlineData((eConditionalHideDataType)7, new[] { 7 }, 7, false)]       // unknown type never matches
+    public void ConditionChecksDecideByDataType(eConditionalHideDataType type, int[] desired, int source, bool met)
+    {
+        Assert.Equal(met, new IntConditionalHideAttribute("source", (int)type, desired, true).IsConditionMet(source));
+    }
+
+    /// <summary>The fields of <paramref name="type"/> that its conditions show for the value of <paramref name="source"/>.</summary>
+    static string[] Shown(Type type, string source, int value)
+    {
+        return type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+            .Where(field => field.GetCustomAttributes<ConditionalHideAttribute>().Any(c => c.ConditionalSource == source && c.IsConditionMet(value)))
+            .Select(field => field.Name).OrderBy(name => name).ToArray();
+    }
+
+    [Fact]
+    public void DatabaseEntryConditionsShowTheFieldsOfTheirUnlockType()
+    {
+        Type unlock = typeof(UnlockConditionGameDatabaseEntry);
+        Assert.Empty(Shown(unlock, "unlockType", (int)eUnlockType.UnlockByDefault));
+        Assert.Equal(new[] { "price" }, Shown(unlock, "unlockType", (int)eUnlockType.UnlockByPurchase));
+        Assert.Equal(new[] { "databaseEntry", "unlockFlag" }, Shown(unlock, "unlockType", (int)eUnlockType.UnlockByFlag));
+        Assert.Equal(new[] { "emblemAmount", "levelEmblemCondition" }, Shown(unlock, "unlockType", (int)eUnlockType.UnlockByEmblem));
+        Assert.Equal(new[] { "emblemAmount", "worldCondition" }, Shown(unlock, "unlockType", (int)eUnlockType.UnlockByWorldEmblem));
+        Assert.Equal(new[] { "emblemAmount" }, Shown(unlock, "unlockType", (int)eUnlockType.WorldSpecificUnlockByEmblem));
+        Assert.Equal(new[] { "levelCondition" }, Shown(unlock, "databaseEntry", (int)eGameDatabaseEntries.Levels));
+        Assert.Equal(new[] { "skinType" }, Shown(typeof(UpgradeGameDatabaseEntry), "skinSetting", (int)eSkinType.Skinned));
     }
 }

@@ -9,9 +9,9 @@ using UnityEngine;
 public static class LevelHarness
 {
     /// <summary>Boots, loads the level for the character and runs it to InProgress; returns the running game mode.</summary>
-    public static GameMode Play(eGameDatabaseLevels level, eGameDatabaseCharacters character, Action<GameObject> onPlayerSpawn = null, params eGameDatabaseUpgrades[] bought)
+    public static GameMode Play(eGameDatabaseLevels level, eGameDatabaseCharacters character, Action<LevelInfo> build = null, params eGameDatabaseUpgrades[] bought)
     {
-        GameMode gameMode = Load(level, character, onPlayerSpawn, bought);
+        GameMode gameMode = Load(level, character, build, bought);
         gameMode.SendMessage("SetGameInProgress");
         EngineHost.RunFrame();
         return gameMode;
@@ -19,9 +19,9 @@ public static class LevelHarness
 
     /// <summary>
     /// Boots, buys the upgrades and loads the level for the character up to the countdown (WaitingToStartGame).
-    /// <paramref name="onPlayerSpawn"/> sees the player's pawn as it spawns, before it is possessed.
+    /// <paramref name="build"/> adds to the level scene as it loads (its LevelInfo is passed).
     /// </summary>
-    public static GameMode Load(eGameDatabaseLevels level, eGameDatabaseCharacters character, Action<GameObject> onPlayerSpawn = null, params eGameDatabaseUpgrades[] bought)
+    public static GameMode Load(eGameDatabaseLevels level, eGameDatabaseCharacters character, Action<LevelInfo> build = null, params eGameDatabaseUpgrades[] bought)
     {
         Harness.Boot();
         foreach (eGameDatabaseUpgrades upgrade in bought)
@@ -31,10 +31,10 @@ public static class LevelHarness
         LevelGameDatabaseEntry entry = GameDatabase.Instance.GetLevel(level);
         EngineHost.RegisterSceneBuilder(entry.PrimaryScene.ToString(), scene =>
         {
-            GameObject levelObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/Level"));
-            if (onPlayerSpawn != null)
+            LevelInfo levelInfo = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/Level")).GetComponent<LevelInfo>();
+            if (build != null)
             {
-                levelObject.GetComponentInChildren<SpawnNode>().OnSpawnComplete += (pawn, node) => onPlayerSpawn(pawn);
+                build(levelInfo);
             }
         });
         GameManager.SelectedLevel = level;
