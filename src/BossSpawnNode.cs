@@ -103,6 +103,7 @@ public class BossSpawnNode : ObjectVisualization
             if(boss.transform.position.x - transform.position.x < -respawnDistance)
             {
                 Reset();
+                idleAction.IsActionComplete += IsActionComplete;
             }
             return;
         }

@@ -1,14 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Loops the Attack animation every frame while threatening is set.
+/// Plays the Attack animation once when threatening is set.
 /// </summary>
 public class ThreatenOnce : MonoBehaviour
 {
     [HideInInspector] public bool threatening;
-    /// <summary>
-    /// Never set to true here, so the check below doesn't limit anything on its own.
-    /// </summary>
     private bool hasThreatened;
 
     [SerializeField] private GameAnimation anim;
@@ -18,6 +15,7 @@ public class ThreatenOnce : MonoBehaviour
         if(threatening && !hasThreatened)
         {
             anim.PlayAnimation(eAnimations.Attack, 1f, 0);
+            hasThreatened = true;
         }
     }
 }
