@@ -24,6 +24,10 @@ public class PickupTests
         Assert.True(timer == null);
         Assert.Equal(timeLeft - 1.5f + 15f, mode.GameState.Timer.TimeLeft, 1);
         Assert.Equal(15, GameManager.Statistics[eStatisticType.TimeCollected.ToString()].GetData());
+
+        // The pickups' one-shot effects go back to their pool once their particles stop.
+        EngineHost.RunSeconds(0.5f);
+        Assert.Empty(Object.FindObjectsOfType<Effect>());
         G5Scene.AssertNoException();
     }
 

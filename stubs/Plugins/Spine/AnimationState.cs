@@ -1,6 +1,6 @@
 // Stand-in for the Spine runtime (Spine): animation state, track entries and animation events.
-// Every animation has duration 0: a non-looping entry completes (Complete, then End) on the next
-// Update; a looping one never completes; an empty entry raises nothing; events fire only through FireEvent.
+// Every animation has duration 0: a non-looping entry completes (Complete) on the next Update; a
+// looping one never completes; an empty entry raises nothing; events fire only through FireEvent.
 using System;
 
 namespace Spine
@@ -23,9 +23,6 @@ namespace Spine
 
         /// <summary>Raised when a non-looping entry reaches its end.</summary>
         public event TrackEntryDelegate Complete;
-
-        /// <summary>Raised right after Complete for the same entry.</summary>
-        public event TrackEntryDelegate End;
 
         /// <summary>Raised for a named animation event (only through <see cref="FireEvent"/>).</summary>
         public event TrackEntryEventDelegate Event;
@@ -62,15 +59,14 @@ namespace Spine
         /// Test and host hook: raises <see cref="Event"/> with an event of that name for the current
         /// entry of track 0, as the artwork's keyed events would.
         /// </summary>
-        public void FireEvent(string name, int intValue = 0, float floatValue = 0f, string stringValue = null)
+        public void FireEvent(string name)
         {
-            Event e = new Event(0f, new EventData(name)) { Int = intValue, Float = floatValue, String = stringValue };
-            Event?.Invoke(GetCurrent(0), e);
+            Event?.Invoke(GetCurrent(0), new Event(new EventData(name)));
         }
 
         /// <summary>
         /// Advances the entries by <paramref name="delta"/> seconds; each non-looping entry that has not
-        /// completed completes now (Complete, then End). Called by the skeleton component's Update.
+        /// completed completes now (Complete). Called by the skeleton component's Update.
         /// </summary>
         public void Update(float delta)
         {
@@ -93,7 +89,6 @@ namespace Spine
 
                 entry.completed = true;
                 Complete?.Invoke(entry);
-                End?.Invoke(entry);
             }
         }
 
@@ -145,24 +140,15 @@ namespace Spine
         }
     }
 
-    /// <summary>A named event keyed in an animation, with its values.</summary>
+    /// <summary>A named event keyed in an animation.</summary>
     public class Event
     {
-        public Event(float time, EventData data)
+        public Event(EventData data)
         {
-            Time = time;
             Data = data;
         }
 
         public EventData Data { get; }
-
-        public float Time { get; }
-
-        public int Int { get; set; }
-
-        public float Float { get; set; }
-
-        public string String { get; set; }
 
         public override string ToString()
         {

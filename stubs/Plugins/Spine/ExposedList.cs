@@ -19,12 +19,6 @@ namespace Spine
             Items[Count - 1] = item;
         }
 
-        public void Clear()
-        {
-            System.Array.Clear(Items, 0, Count);
-            Count = 0;
-        }
-
         /// <summary>Grows Count to at least <paramref name="count"/>, filling new places with default.</summary>
         internal void EnsureCount(int count)
         {

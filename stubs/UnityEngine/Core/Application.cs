@@ -1,19 +1,7 @@
-// Stand-in for the engine's application facts (UnityEngine.Application, UnityEngine.RuntimePlatform): plain values from the settings.
+// Stand-in for the engine's application facts (UnityEngine.Application): plain values from the settings.
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-    }
-
-    /// <summary>Application facts: version from the settings, always focused, no network unless the host sets it; Quit and OpenURL are logged.</summary>
+    /// <summary>Application facts: version from the settings, always focused, no network unless the host sets it; Quit is logged.</summary>
     public static class Application
     {
         public static string version => ProjectSettings.Version;
@@ -27,12 +15,6 @@ namespace UnityEngine
 
         public static SystemLanguage systemLanguage => SystemLanguage.English;
 
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-
-        public static string persistentDataPath => EngineHost.PersistentDataPath;
-
         public static void Quit() => Debug.Log("Application.Quit");
-
-        public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
     }
 }

@@ -22,7 +22,7 @@ namespace UnityEngine
         /// <summary>Whether Debug messages are also written to the console (default true).</summary>
         public static bool WriteLogToConsole { get; set; } = true;
 
-        /// <summary>Folder of Application.persistentDataPath and PlayerPrefs.json (default: env GAME_PERSISTENT_DATA_PATH, else ~/.local/share/platformer-game).</summary>
+        /// <summary>Folder of PlayerPrefs.json (default: env GAME_PERSISTENT_DATA_PATH, else ~/.local/share/platformer-game).</summary>
         public static string PersistentDataPath
         {
             get
@@ -45,7 +45,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Destroys every object (DontDestroyOnLoad ones too, with their OnDisable/OnDestroy), clears scenes, builders,
-        /// sceneLoaded handlers, time, input, coroutines, invokes and asset caches, reloads the settings and PlayerPrefs
+        /// sceneLoaded handlers, time, input, coroutines, invokes and asset caches, reseeds Random, reloads the settings and PlayerPrefs
         /// (from the file), and makes scene 0 of the settings' list the active, empty scene.
         /// </summary>
         public static void Reset()
@@ -67,6 +67,7 @@ namespace UnityEngine
             Resources.ClearCache();
             ProjectSettings.Reload();
             Physics2D.ResetState();
+            Random.Reset();
             PlayerPrefs.Unload();
             SceneManager.Reset();
             inFrame = false;
@@ -145,16 +146,14 @@ namespace UnityEngine
         /// <summary>When the named scene activates, <paramref name="build"/> creates its objects (before sceneLoaded fires).</summary>
         public static void RegisterSceneBuilder(string sceneName, Action<Scene> build) => SceneManager.builders[sceneName] = build;
 
-        /// <summary>The key goes down on the next frame (GetKeyDown that frame, GetKey until released).</summary>
+        /// <summary>The key goes down on the next frame (GetKeyDown that frame).</summary>
         public static void PressKey(KeyCode key) => Input.Press(key);
 
-        /// <summary>The key goes up on the next frame (GetKeyUp that frame).</summary>
+        /// <summary>The key goes up on the next frame (so that pressing it again is a new GetKeyDown).</summary>
         public static void ReleaseKey(KeyCode key) => Input.Release(key);
 
         /// <summary>The touches of the next frame (they last that one frame).</summary>
         public static void SetTouches(params Touch[] touches) => Input.SetTouches(touches);
-
-        public static void SetMousePosition(Vector3 position) => Input.mousePosition = position;
 
         /// <summary>Sends OnApplicationPause(paused) to the scripts of active objects.</summary>
         public static void SetApplicationPaused(bool paused) => Lifecycle.BroadcastToActive("OnApplicationPause", paused);

@@ -1,4 +1,4 @@
-// Stand-in for the engine's GameObject (UnityEngine.GameObject): components, activation, tag, layer, messages, Find.
+// Stand-in for the engine's GameObject (UnityEngine.GameObject): components, activation, tag, layer, messages.
 using System;
 using System.Collections.Generic;
 
@@ -94,8 +94,6 @@ namespace UnityEngine
             }
         }
 
-        public SceneManagement.Scene scene => new SceneManagement.Scene(m_Transform.root.gameObject.sceneHandle);
-
         /// <summary>Activates or deactivates the object; OnEnable/OnDisable run at once.</summary>
         public void SetActive(bool value)
         {
@@ -178,9 +176,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) =>
             (T)(object)ComponentSearch.First(this, typeof(T), true, includeInactive);
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) =>
-            ComponentSearch.First(this, type, true, includeInactive);
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             ComponentSearch.ToArray<T>(ComponentSearch.Collect(this, typeof(T), true, includeInactive, false));
 
@@ -223,23 +218,6 @@ namespace UnityEngine
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
-        // ---- Find ----
-
-        /// <summary>The first active scene object with this name.</summary>
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.Objects)
-            {
-                if (!go.isDestroyed && go.activeInHierarchy && go.name == name)
-                {
-                    return go;
-                }
-            }
-            return null;
         }
     }
 }

@@ -15,16 +15,6 @@ namespace UnityEngine
     /// <summary>One finger on the screen.</summary>
     public struct Touch
     {
-        public int fingerId { get; set; }
-
-        public Vector2 position { get; set; }
-
-        public Vector2 deltaPosition { get; set; }
-
-        public float deltaTime { get; set; }
-
-        public int tapCount { get; set; }
-
         public TouchPhase phase { get; set; }
     }
 
@@ -57,7 +47,6 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         static readonly List<KeyCode> pendingPress = new List<KeyCode>();
         static readonly List<KeyCode> pendingRelease = new List<KeyCode>();
         static Touch[] pendingTouches;
@@ -65,22 +54,8 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 
-        public static bool GetKey(KeyCode key) => held.Contains(key);
-
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-
-
-
-
-
-
-
-        public static Vector3 mousePosition { get; internal set; }
-
         /// <summary>The touches of this frame (a copy).</summary>
         public static Touch[] touches => (Touch[])currentTouches.Clone();
-
-        public static int touchCount => currentTouches.Length;
 
         internal static void Press(KeyCode key) => pendingPress.Add(key);
 
@@ -92,7 +67,6 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             down.Clear();
-            up.Clear();
             foreach (KeyCode k in pendingPress)
             {
                 if (held.Add(k))
@@ -102,10 +76,7 @@ namespace UnityEngine
             }
             foreach (KeyCode k in pendingRelease)
             {
-                if (held.Remove(k))
-                {
-                    up.Add(k);
-                }
+                held.Remove(k);
             }
             pendingPress.Clear();
             pendingRelease.Clear();
@@ -117,12 +88,10 @@ namespace UnityEngine
         {
             held.Clear();
             down.Clear();
-            up.Clear();
             pendingPress.Clear();
             pendingRelease.Clear();
             pendingTouches = null;
             currentTouches = new Touch[0];
-            mousePosition = Vector3.zero;
         }
     }
 }

@@ -21,9 +21,6 @@ namespace UnityEngine
         public static void Cancel(MonoBehaviour owner, string name) =>
             entries.RemoveAll(e => e.owner == (object)owner && (name == null || e.name == name));
 
-        public static bool IsInvoking(MonoBehaviour owner, string name) =>
-            entries.Exists(e => e.owner == (object)owner && (name == null || e.name == name));
-
         public static void Run()
         {
             foreach (Entry e in entries.ToArray())

@@ -1,13 +1,12 @@
 // Stand-in for the engine's JSON utility (UnityEngine.JsonUtility): the engine's serialization rules over JSON text.
 using System;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
     /// <summary>
-    /// JSON of serialized fields (public and [SerializeField], of [Serializable] types). Enums are written as numbers,
-    /// engine object references as {"instanceID":n} (read back as null). Unknown keys are ignored.
+    /// JSON of serialized fields (public and [SerializeField], of [Serializable] types). Engine object references
+    /// read back as null. Unknown keys are ignored.
     /// </summary>
     public static class JsonUtility
     {
@@ -21,14 +20,5 @@ namespace UnityEngine
             }
             return Serializer.ReadValue(JToken.Parse(json), type, null);
         }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            Serializer.ReadInto(objectToOverwrite, JObject.Parse(json), null);
-            Serializer.FillDefaults(objectToOverwrite);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint = false) =>
-            obj == null ? "" : Serializer.Write(obj).ToString(prettyPrint ? Formatting.Indented : Formatting.None);
     }
 }

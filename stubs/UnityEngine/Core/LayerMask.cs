@@ -6,20 +6,11 @@ namespace UnityEngine
     {
         public int m_Mask;
 
-        public int value
-        {
-            get => m_Mask;
-            set => m_Mask = value;
-        }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
 
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
         public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : ProjectSettings.Layers.IndexOf(layerName);
-
-        public static string LayerToName(int layer) =>
-            layer >= 0 && layer < ProjectSettings.Layers.Count ? ProjectSettings.Layers[layer] : "";
 
         public static int GetMask(params string[] layerNames)
         {

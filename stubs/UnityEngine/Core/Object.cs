@@ -23,8 +23,6 @@ namespace UnityEngine
 
         internal virtual void SetName(string value) => m_Name = value ?? "";
 
-        public int GetInstanceID() => instanceId;
-
         /// <summary>A shallow copy with a new id (used to clone plain engine objects such as materials).</summary>
         internal Object CloneShallow()
         {
@@ -48,8 +46,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static implicit operator bool(Object o) => !IsNull(o);
-
         public override bool Equals(object other)
         {
             if (other == null)
@@ -70,26 +66,10 @@ namespace UnityEngine
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
             Cloner.Instantiate(original, position, rotation, null, true);
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            Cloner.Instantiate(original, position, rotation, parent, true);
-
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, null, null, parent, false);
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            Cloner.Instantiate(original, null, null, parent, instantiateInWorldSpace);
-
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Instantiate((Object)original, position, rotation);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation, parent);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Instantiate((Object)original, parent, worldPositionStays);
 
         // ---- Destroy ----
 
@@ -104,8 +84,6 @@ namespace UnityEngine
         }
 
         public static void DestroyImmediate(Object obj) => Lifecycle.DestroyNow(obj);
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Lifecycle.DestroyNow(obj);
 
         /// <summary>Keeps a root object (and its children) alive across Single scene loads.</summary>
         public static void DontDestroyOnLoad(Object target)

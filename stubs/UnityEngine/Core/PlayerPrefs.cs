@@ -31,12 +31,6 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) => Data[key] = value;
 
-        public static bool HasKey(string key) => Data.ContainsKey(key);
-
-        public static void DeleteKey(string key) => Data.Remove(key);
-
-        public static void DeleteAll() => Data.Clear();
-
         /// <summary>Writes all preferences to PlayerPrefs.json.</summary>
         public static void Save()
         {

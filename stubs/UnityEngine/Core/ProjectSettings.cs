@@ -1,4 +1,4 @@
-// Stand-in engine internals (UnityEngine): the project settings (version, scene list, layers, tags, sorting layers) read from Resources/ProjectSettings.json.
+// Stand-in engine internals (UnityEngine): the project settings (version, scene list, layers, layer collisions) read from Resources/ProjectSettings.json.
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
@@ -7,14 +7,14 @@ namespace UnityEngine
 {
     /// <summary>
     /// Settings from &lt;AppContext.BaseDirectory&gt;/Resources/ProjectSettings.json:
-    /// {"version": "...", "scenes": [...], "layers": [... 32 max, index = layer], "tags": [...], "sortingLayers": [...],
+    /// {"version": "...", "scenes": [...], "layers": [... 32 max, index = layer],
     /// "layerCollisionIgnores": [["LayerA", "LayerB"], ...]}.
     /// </summary>
     static class ProjectSettings
     {
         static bool loaded;
         static string version;
-        static List<string> scenes, layers, tags, sortingLayers;
+        static List<string> scenes, layers;
         static List<string[]> layerCollisionIgnores;
 
         public static string Version => Get(ref version);
@@ -24,10 +24,6 @@ namespace UnityEngine
 
         /// <summary>Layer names by layer number ("" for unnamed).</summary>
         public static List<string> Layers => Get(ref layers);
-
-        public static List<string> Tags => Get(ref tags);
-
-        public static List<string> SortingLayers => Get(ref sortingLayers);
 
         /// <summary>Pairs of layer names that do not collide (the physics layer matrix).</summary>
         public static List<string[]> LayerCollisionIgnores => Get(ref layerCollisionIgnores);
@@ -55,8 +51,6 @@ namespace UnityEngine
             {
                 layers.AddRange(new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" });
             }
-            tags = Strings(json["tags"]);
-            sortingLayers = Strings(json["sortingLayers"]);
             layerCollisionIgnores = json["layerCollisionIgnores"] is JArray pairs ? pairs.ToObject<List<string[]>>() : new List<string[]>();
         }
 

@@ -26,28 +26,6 @@ namespace UnityEngine.SceneManagement
 
         public int buildIndex => SceneManager.Info(m_Handle)?.buildIndex ?? -1;
 
-        public bool isLoaded => SceneManager.Info(m_Handle)?.isLoaded ?? false;
-
-        public bool IsValid() => SceneManager.Info(m_Handle) != null;
-
-        /// <summary>The live root objects of this scene.</summary>
-        public GameObject[] GetRootGameObjects()
-        {
-            var roots = new List<GameObject>();
-            foreach (GameObject go in Engine.Objects)
-            {
-                if (!go.isDestroyed && go.transform.parent == null && go.sceneHandle == m_Handle)
-                {
-                    roots.Add(go);
-                }
-            }
-            return roots.ToArray();
-        }
-
-        public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
-
-        public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
-
         public bool Equals(Scene other) => m_Handle == other.m_Handle;
 
         public override bool Equals(object other) => other is Scene s && Equals(s);
@@ -67,7 +45,6 @@ namespace UnityEngine.SceneManagement
         {
             public string name;
             public int buildIndex;
-            public bool isLoaded;
         }
 
         sealed class Load
@@ -101,14 +78,8 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) =>
             Enqueue(sceneBuildIndex, mode, false);
 
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) =>
-            Enqueue(ProjectSettings.Scenes.IndexOf(sceneName), mode, false, sceneName);
-
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) =>
             Enqueue(sceneBuildIndex, mode, true);
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) =>
-            Enqueue(ProjectSettings.Scenes.IndexOf(sceneName), mode, true, sceneName);
 
         internal static SceneInfo Info(int handle) => scenes.TryGetValue(handle, out SceneInfo info) ? info : null;
 
@@ -160,13 +131,6 @@ namespace UnityEngine.SceneManagement
                         Lifecycle.DestroyNow(go);
                     }
                 }
-                foreach (KeyValuePair<int, SceneInfo> pair in scenes)
-                {
-                    if (pair.Key != DontDestroyOnLoadHandle)
-                    {
-                        pair.Value.isLoaded = false;
-                    }
-                }
             }
             Scene scene = CreateScene(load.name, load.buildIndex);
             if (load.mode == LoadSceneMode.Single)
@@ -209,7 +173,7 @@ namespace UnityEngine.SceneManagement
         static Scene CreateScene(string name, int buildIndex)
         {
             int handle = nextHandle++;
-            scenes[handle] = new SceneInfo { name = name, buildIndex = buildIndex, isLoaded = true };
+            scenes[handle] = new SceneInfo { name = name, buildIndex = buildIndex };
             return new Scene(handle);
         }
 
@@ -221,7 +185,7 @@ namespace UnityEngine.SceneManagement
             builders.Clear();
             sceneLoaded = null;
             loadingHandle = 0;
-            scenes[DontDestroyOnLoadHandle] = new SceneInfo { name = "DontDestroyOnLoad", buildIndex = -1, isLoaded = true };
+            scenes[DontDestroyOnLoadHandle] = new SceneInfo { name = "DontDestroyOnLoad", buildIndex = -1 };
             List<string> list = ProjectSettings.Scenes;
             activeHandle = CreateScene(list.Count > 0 ? list[0] : "", list.Count > 0 ? 0 : -1).handle;
         }

@@ -409,46 +409,5 @@ namespace UnityEngine
             CopyFields(value, clone, map);
             return clone;
         }
-
-        // ---------------- writing (JsonUtility.ToJson) ----------------
-
-        public static JToken Write(object value)
-        {
-            switch (value)
-            {
-                case null:
-                    return JValue.CreateNull();
-                case Object o:
-                    return new JObject { ["instanceID"] = o.GetInstanceID() };
-                case string s:
-                    return new JValue(s);
-                case Enum e:
-                    return new JValue(Convert.ToInt64(e, CultureInfo.InvariantCulture));
-                case LayerMask mask:
-                    return new JObject { ["m_Mask"] = mask.value };
-                case AnimationCurve curve:
-                    return new JObject { ["m_Curve"] = Write(curve.keys) };
-                case IList list:
-                    {
-                        var array = new JArray();
-                        foreach (object item in list)
-                        {
-                            array.Add(Write(item));
-                        }
-                        return array;
-                    }
-            }
-            if (value.GetType().IsPrimitive)
-            {
-                return new JValue(value);
-            }
-            var json = new JObject();
-            FieldInfo[] fields = DataFields(value.GetType());
-            for (int i = fields.Length - 1; i >= 0; i--)
-            {
-                json[fields[i].Name] = Write(fields[i].GetValue(value));
-            }
-            return json;
-        }
     }
 }

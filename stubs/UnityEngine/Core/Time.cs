@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public static float realtimeSinceStartup => unscaledTime;
 
-        public static float fixedTime => (float)s_FixedTime;
-
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
         public static float timeScale { get; set; } = 1f;

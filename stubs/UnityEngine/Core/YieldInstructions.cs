@@ -1,4 +1,4 @@
-// Stand-in for the engine's coroutine handle and yield instructions (UnityEngine.Coroutine, WaitForSeconds, WaitUntil...).
+// Stand-in for the engine's coroutine handle and yield instructions (UnityEngine.Coroutine, WaitForSeconds, WaitWhile...).
 using System;
 using System.Collections;
 
@@ -100,19 +100,6 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting => predicate();
-    }
-
-    /// <summary>Waits until the predicate is true.</summary>
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => !predicate();
     }
 
     /// <summary>An asynchronous operation (scene loads); yield it to wait until it is done.</summary>

@@ -8,8 +8,6 @@ namespace UnityEngine
     [Serializable]
     public struct Quaternion : IEquatable<Quaternion>
     {
-        public const float kEpsilon = 1E-06f;
-
         public float x;
         public float y;
         public float z;
@@ -24,23 +22,6 @@ namespace UnityEngine
         }
 
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
-
-        /// <summary>The rotation as Euler angles in degrees, each in [0, 360).</summary>
-        public Vector3 eulerAngles
-        {
-            get { return ToEulerDegrees(this); }
-            set { this = Euler(value); }
-        }
-
-        public Quaternion normalized => Normalize(this);
-
-        public void Set(float newX, float newY, float newZ, float newW)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-            w = newW;
-        }
 
         public static Quaternion Euler(float x, float y, float z)
         {
@@ -82,13 +63,6 @@ namespace UnityEngine
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
         }
 
-        /// <summary>The angle in degrees between two rotations.</summary>
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return IsEqualUsingDot(dot) ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-        }
-
         /// <summary>Spherical interpolation along the shorter arc; t is clamped to [0, 1].</summary>
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
@@ -122,16 +96,6 @@ namespace UnityEngine
                 wa * a.x + wb * b.x, wa * a.y + wb * b.y, wa * a.z + wb * b.z, wa * a.w + wb * b.w));
         }
 
-        /// <summary>Normalized linear interpolation along the shorter arc; t is clamped to [0, 1].</summary>
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float sign = Dot(a, b) < 0f ? -1f : 1f;
-            return Normalize(new Quaternion(
-                a.x + (sign * b.x - a.x) * t, a.y + (sign * b.y - a.y) * t,
-                a.z + (sign * b.z - a.z) * t, a.w + (sign * b.w - a.w) * t));
-        }
-
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
         {
             return new Quaternion(
@@ -160,65 +124,6 @@ namespace UnityEngine
                 (1f - (yy + zz)) * point.x + (xy - wz) * point.y + (xz + wy) * point.z,
                 (xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
                 (xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
-        }
-
-        private static bool IsEqualUsingDot(float dot) => dot > 1f - kEpsilon;
-
-        /// <summary>Equal when the rotations are about the same (dot product above 1 - kEpsilon).</summary>
-        public static bool operator ==(Quaternion lhs, Quaternion rhs) => IsEqualUsingDot(Dot(lhs, rhs));
-
-        public static bool operator !=(Quaternion lhs, Quaternion rhs) => !(lhs == rhs);
-
-        private static Vector3 ToEulerDegrees(Quaternion q)
-        {
-            // Rotation matrix R = Ry * Rx * Rz; read the angles back from its entries.
-            float m02 = 2f * (q.x * q.z + q.w * q.y);
-            float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
-            float m12 = 2f * (q.y * q.z - q.w * q.x);
-            float m10 = 2f * (q.x * q.y + q.w * q.z);
-            float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
-            float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
-            float m20 = 2f * (q.x * q.z - q.w * q.y);
-
-            double ex;
-            double ey;
-            double ez;
-            double sinX = -m12;
-            if (sinX >= 0.999999)
-            {
-                ex = Math.PI / 2.0;
-                ey = Math.Atan2(-m20, m00);
-                ez = 0.0;
-            }
-            else if (sinX <= -0.999999)
-            {
-                ex = -Math.PI / 2.0;
-                ey = Math.Atan2(-m20, m00);
-                ez = 0.0;
-            }
-            else
-            {
-                ex = Math.Asin(sinX);
-                ey = Math.Atan2(m02, m22);
-                ez = Math.Atan2(m10, m11);
-            }
-            return new Vector3(WrapDegrees(ex), WrapDegrees(ey), WrapDegrees(ez));
-        }
-
-        private static float WrapDegrees(double radians)
-        {
-            float degrees = (float)(radians * (180.0 / Math.PI));
-            degrees %= 360f;
-            if (degrees < 0f)
-            {
-                degrees += 360f;
-            }
-            if (degrees >= 360f || degrees == 0f)
-            {
-                // Also turns -0 into 0.
-                degrees = 0f;
-            }
-            return degrees;
         }
 
         public bool Equals(Quaternion other) => x == other.x && y == other.y && z == other.z && w == other.w;

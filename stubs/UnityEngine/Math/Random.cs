@@ -1,20 +1,19 @@
-// Stand-in for the engine's math type UnityEngine.Random: a seedable random source over System.Random.
+// Stand-in for the engine's math type UnityEngine.Random: a random source over System.Random, seeded with 0.
 using System;
 
 namespace UnityEngine
 {
     /// <summary>
-    /// The engine's global random numbers, backed by System.Random. Starts from seed 0 so runs repeat;
-    /// InitState reseeds.
+    /// The engine's global random numbers, backed by System.Random. Starts from seed 0 so runs repeat.
     /// </summary>
     public static class Random
     {
         private static System.Random generator = new System.Random(0);
 
-        /// <summary>Restarts the sequence from <paramref name="seed"/>.</summary>
-        public static void InitState(int seed)
+        /// <summary>EngineHost.Reset: back to seed 0, so each run from a reset repeats.</summary>
+        internal static void Reset()
         {
-            generator = new System.Random(seed);
+            generator = new System.Random(0);
         }
 
         /// <summary>A float in [0, 1].</summary>

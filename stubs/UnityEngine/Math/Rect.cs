@@ -32,50 +32,15 @@ namespace UnityEngine
             height = size.y;
         }
 
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
-
-        public Vector2 position
-        {
-            get { return new Vector2(x, y); }
-            set { x = value.x; y = value.y; }
-        }
-
-        public Vector2 size
-        {
-            get { return new Vector2(width, height); }
-            set { width = value.x; height = value.y; }
-        }
-
-        public Vector2 center
-        {
-            get { return new Vector2(x + width / 2f, y + height / 2f); }
-            set { x = value.x - width / 2f; y = value.y - height / 2f; }
-        }
-
-        public Vector2 min => new Vector2(xMin, yMin);
-
-        public Vector2 max => new Vector2(xMax, yMax);
-
         public float xMin => x;
         public float xMax => x + width;
         public float yMin => y;
         public float yMax => y + height;
 
-        /// <summary>True when the point is inside; the min edges count as inside, the max edges do not.</summary>
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        /// <summary>As Contains(Vector2); z is ignored.</summary>
+        /// <summary>True when the point is inside (z is ignored); the min edges count as inside, the max edges do not.</summary>
         public bool Contains(Vector3 point)
         {
             return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
         }
 
         public static bool operator ==(Rect lhs, Rect rhs)

@@ -131,13 +131,6 @@ namespace UnityEngine
     {
         [SerializeField] private Vector2[] m_Points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
 
-        /// <summary>The local points (a copy, as the engine returns).</summary>
-        public Vector2[] points
-        {
-            get { return m_Points == null ? new Vector2[0] : (Vector2[])m_Points.Clone(); }
-            set { m_Points = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-        }
-
         internal override void AddShapes(List<Shape2D> shapes)
         {
             if (m_Points == null)

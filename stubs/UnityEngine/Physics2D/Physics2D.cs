@@ -1,5 +1,5 @@
 // Stand-in for the engine's 2D physics (UnityEngine.Physics2D): settings and plain queries (ray, box and circle
-// casts, box and circle overlaps) over axis-aligned shapes with layer masks; casts sorted by distance.
+// casts, box overlaps) over axis-aligned shapes with layer masks; casts sorted by distance.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         private static readonly Vector2 DefaultGravity = new Vector2(0f, -9.81f);
 
@@ -66,11 +65,6 @@ namespace UnityEngine
             return First(CastAll(new Shape2D(origin, Vector2.zero, 0f), direction, distance, layerMask));
         }
 
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return CastAll(new Shape2D(origin, Vector2.zero, 0f), direction, distance, layerMask).ToArray();
-        }
-
         public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return Fill(CastAll(new Shape2D(origin, Vector2.zero, 0f), direction, distance, layerMask), results);
@@ -78,22 +72,12 @@ namespace UnityEngine
 
         // ---- Box casts ----
 
-        public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return First(CastAll(Box(origin, size), direction, distance, layerMask));
-        }
-
         public static int BoxCastNonAlloc(Vector2 origin, Vector2 size, float angle, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return Fill(CastAll(Box(origin, size), direction, distance, layerMask), results);
         }
 
         // ---- Circle casts (a zero direction is an overlap at the origin) ----
-
-        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return First(CastAll(Circle(origin, radius), direction, distance, layerMask));
-        }
 
         public static int CircleCastNonAlloc(Vector2 origin, float radius, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
@@ -107,29 +91,9 @@ namespace UnityEngine
             return OverlapAll(Box(point, size), layerMask).FirstOrDefault();
         }
 
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers)
-        {
-            return OverlapAll(Box(point, size), layerMask).ToArray();
-        }
-
         public static int OverlapBoxNonAlloc(Vector2 point, Vector2 size, float angle, Collider2D[] results, int layerMask = DefaultRaycastLayers)
         {
             return Fill(OverlapAll(Box(point, size), layerMask), results);
-        }
-
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
-        {
-            return OverlapAll(Circle(point, radius), layerMask).FirstOrDefault();
-        }
-
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
-        {
-            return OverlapAll(Circle(point, radius), layerMask).ToArray();
-        }
-
-        public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = DefaultRaycastLayers)
-        {
-            return Fill(OverlapAll(Circle(point, radius), layerMask), results);
         }
 
         // ---- Query core ----
@@ -168,7 +132,6 @@ namespace UnityEngine
             {
                 bool found = false;
                 float best = float.PositiveInfinity;
-                Vector2 bestNormal = Vector2.zero;
                 Vector2 bestPoint = Vector2.zero;
                 foreach (Shape2D shape in entry.Shapes)
                 {
@@ -178,15 +141,13 @@ namespace UnityEngine
                     {
                         found = true;
                         best = t;
-                        bestNormal = normal;
                         bestPoint = shape.ClosestPoint(caster.Center + u * t);
                     }
                 }
 
                 if (found)
                 {
-                    float fraction = maxDistance > 0f && !float.IsInfinity(maxDistance) ? best / maxDistance : 0f;
-                    hits.Add(new RaycastHit2D(entry.Collider, bestPoint, bestNormal, best, fraction));
+                    hits.Add(new RaycastHit2D(entry.Collider, bestPoint, best));
                 }
             }
 

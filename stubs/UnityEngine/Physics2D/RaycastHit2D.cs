@@ -6,13 +6,11 @@ namespace UnityEngine
     {
         private Collider2D hitCollider;
 
-        internal RaycastHit2D(Collider2D collider, Vector2 point, Vector2 normal, float distance, float fraction)
+        internal RaycastHit2D(Collider2D collider, Vector2 point, float distance)
         {
             hitCollider = collider;
             this.point = point;
-            this.normal = normal;
             this.distance = distance;
-            this.fraction = fraction;
         }
 
         /// <summary>The collider hit, or null for no hit.</summary>
@@ -24,23 +22,12 @@ namespace UnityEngine
         /// <summary>World point on the collider's surface (the cast's origin when it started inside).</summary>
         public Vector2 point { get; set; }
 
-        /// <summary>Surface normal at the hit (the reverse of the direction when the cast started inside).</summary>
-        public Vector2 normal { get; set; }
-
         /// <summary>How far the ray or shape travelled to the hit.</summary>
         public float distance { get; set; }
-
-        /// <summary>distance / the cast's distance (0 for an unlimited cast).</summary>
-        public float fraction { get; set; }
 
         public Transform transform
         {
             get { return hitCollider != null ? hitCollider.transform : null; }
-        }
-
-        public Rigidbody2D rigidbody
-        {
-            get { return hitCollider != null ? hitCollider.attachedRigidbody : null; }
         }
 
         public static implicit operator bool(RaycastHit2D hit)

@@ -34,7 +34,7 @@ namespace UnityEngine
     /// <summary>
     /// A 2D body. Physics2D.Step moves its transform: Dynamic bodies by gravity * gravityScale and forces
     /// (semi-implicit Euler) and stop against solid colliders; Kinematic ones by velocity; Static ones not at all.
-    /// Rotation is never simulated: angularVelocity is only held.
+    /// Rotation is never simulated: the angular speed is only held.
     /// </summary>
     public sealed class Rigidbody2D : Component
     {
@@ -73,12 +73,6 @@ namespace UnityEngine
             set { m_Simulated = value; }
         }
 
-        public float mass
-        {
-            get { return m_Mass; }
-            set { m_Mass = value; }
-        }
-
         public float gravityScale
         {
             get { return m_GravityScale; }
@@ -96,13 +90,6 @@ namespace UnityEngine
         {
             get { return linearVelocity; }
             set { linearVelocity = m_BodyType == RigidbodyType2D.Static ? Vector2.zero : value; }
-        }
-
-        /// <summary>Angular velocity in degrees per second; held only (no rotation is simulated).</summary>
-        public float angularVelocity
-        {
-            get { return angularSpeed; }
-            set { angularSpeed = m_BodyType == RigidbodyType2D.Static ? 0f : value; }
         }
 
         /// <summary>Force: added over the next step (F / mass * dt). Impulse: velocity += impulse / mass now. Dynamic bodies only.</summary>
@@ -129,7 +116,7 @@ namespace UnityEngine
             AddForce(force, mode);
         }
 
-        /// <summary>Changes the held angularVelocity (treating the body's inertia as 1); nothing turns.</summary>
+        /// <summary>Changes the held angular speed (treating the body's inertia as 1); nothing turns.</summary>
         public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
         {
             if (m_BodyType != RigidbodyType2D.Dynamic || (m_Constraints & RigidbodyConstraints2D.FreezeRotation) != 0)

@@ -28,9 +28,6 @@ namespace UnityEngine.Audio
         /// <summary>Stand-in only: the snapshot of the last TransitionTo on this mixer (null before any).</summary>
         public AudioMixerSnapshot ActiveSnapshot { get; internal set; }
 
-        /// <summary>Stand-in only: the transition time of that last TransitionTo.</summary>
-        public float ActiveSnapshotTransitionTime { get; internal set; }
-
         public bool SetFloat(string name, float value)
         {
             parameters[name] = value;
@@ -97,7 +94,6 @@ namespace UnityEngine.Audio
             if (audioMixer != null)
             {
                 audioMixer.ActiveSnapshot = this;
-                audioMixer.ActiveSnapshotTransitionTime = timeToReach;
             }
         }
     }

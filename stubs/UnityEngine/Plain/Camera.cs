@@ -1,11 +1,11 @@
-// Stand-in for the engine's camera (UnityEngine.Camera): holds size and aspect; point conversions do the orthographic arithmetic.
+// Stand-in for the engine's camera (UnityEngine.Camera): holds size and aspect; WorldToViewportPoint does the orthographic arithmetic.
 using System;
 
 namespace UnityEngine
 {
     /// <summary>
-    /// A camera. Renders nothing; converts points between world, viewport (0..1) and screen (pixels of
-    /// <see cref="Screen"/>) space for an orthographic view centred on the camera's position (rotation ignored).
+    /// A camera. Renders nothing; converts world points to viewport (0..1) space for an orthographic view
+    /// centred on the camera's position (rotation ignored).
     /// </summary>
     public class Camera : Behaviour
     {
@@ -39,12 +39,6 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic
-        {
-            get => m_Orthographic;
-            set => m_Orthographic = value;
-        }
-
         /// <summary>Half the view height in world units.</summary>
         public float orthographicSize
         {
@@ -65,25 +59,6 @@ namespace UnityEngine
             float height = 2f * m_OrthographicSize;
             float width = height * aspect;
             return new Vector3((position.x - eye.x) / width + 0.5f, (position.y - eye.y) / height + 0.5f, position.z - eye.z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            Vector3 eye = transform.position;
-            float height = 2f * m_OrthographicSize;
-            float width = height * aspect;
-            return new Vector3(eye.x + (position.x - 0.5f) * width, eye.y + (position.y - 0.5f) * height, eye.z + position.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 viewport = WorldToViewportPoint(position);
-            return new Vector3(viewport.x * Screen.width, viewport.y * Screen.height, viewport.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
         }
     }
 }

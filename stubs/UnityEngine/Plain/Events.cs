@@ -21,10 +21,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => listeners.Add(call);
 
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-
-        public void RemoveAllListeners() => listeners.Clear();
-
         /// <summary>Calls every listener in the order added (a listener may change the list).</summary>
         public void Invoke()
         {
@@ -44,8 +40,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
 
         public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-
-        public void RemoveAllListeners() => listeners.Clear();
 
         /// <summary>Calls every listener in the order added (a listener may change the list).</summary>
         public void Invoke(T0 arg0)

@@ -39,24 +39,11 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>A copy of the source's values.</summary>
-        public Material(Material source)
-        {
-            name = source.name;
-            colors = new Dictionary<string, Color>(source.colors);
-        }
-
         public void SetColor(string name, Color value)
         {
             var copy = new Dictionary<string, Color>(colors);
             copy[name] = value;
             colors = copy;
-        }
-
-        /// <summary>The color last set under that name, else clear black.</summary>
-        public Color GetColor(string name)
-        {
-            return colors.TryGetValue(name, out Color value) ? value : new Color(0f, 0f, 0f, 0f);
         }
     }
 
@@ -67,24 +54,12 @@ namespace UnityEngine
 
         public void SetColor(int nameID, Color value) => colors[nameID] = value;
 
-        /// <summary>The color set under that id, else clear black.</summary>
-        public Color GetColor(int nameID) => colors.TryGetValue(nameID, out Color value) ? value : new Color(0f, 0f, 0f, 0f);
-
         internal void CopyTo(Dictionary<int, Color> target)
         {
             target.Clear();
             foreach (KeyValuePair<int, Color> pair in colors)
             {
                 target[pair.Key] = pair.Value;
-            }
-        }
-
-        internal void CopyFrom(Dictionary<int, Color> source)
-        {
-            colors.Clear();
-            foreach (KeyValuePair<int, Color> pair in source)
-            {
-                colors[pair.Key] = pair.Value;
             }
         }
     }

@@ -38,12 +38,6 @@ namespace UnityEngine
         {
             properties.CopyTo(blockColors);
         }
-
-        /// <summary>Fills the block with the values last set.</summary>
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.CopyFrom(blockColors);
-        }
     }
 
     /// <summary>Draws a sprite: holds sprite, color and size.</summary>
@@ -53,26 +47,13 @@ namespace UnityEngine
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private Vector2 m_Size = Vector2.zero;
 
-        public Sprite sprite
-        {
-            get => m_Sprite;
-            set => m_Sprite = value;
-        }
-
         public Color color
         {
             get => m_Color;
             set => m_Color = value;
         }
 
-        /// <summary>The drawn size in local units (zero unless set): the sprite art has no size here.</summary>
-        public Vector2 size
-        {
-            get => m_Size;
-            set => m_Size = value;
-        }
-
-        /// <summary>World bounds: <see cref="size"/> scaled by the transform, centred on its position.</summary>
+        /// <summary>World bounds: the drawn size (m_Size, zero unless set: the sprite art has no size here) scaled by the transform, centred on its position.</summary>
         public override Bounds bounds
         {
             get

@@ -14,22 +14,10 @@ namespace UnityEngine.UI
         [SerializeField] private Sprite m_PressedSprite;
         [SerializeField] private Sprite m_DisabledSprite;
 
-        public Sprite highlightedSprite
-        {
-            get => m_HighlightedSprite;
-            set => m_HighlightedSprite = value;
-        }
-
         public Sprite pressedSprite
         {
             get => m_PressedSprite;
             set => m_PressedSprite = value;
-        }
-
-        public Sprite disabledSprite
-        {
-            get => m_DisabledSprite;
-            set => m_DisabledSprite = value;
         }
     }
 
@@ -45,12 +33,6 @@ namespace UnityEngine.UI
             set => m_SpriteState = value;
         }
 
-        public Graphic targetGraphic
-        {
-            get => m_TargetGraphic;
-            set => m_TargetGraphic = value;
-        }
-
         /// <summary>The target graphic as an Image; if none is set, the Image on the same object.</summary>
         public Image image
         {
@@ -59,7 +41,7 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>A button. Nothing clicks it here: the host invokes <see cref="onClick"/> or the handler itself.</summary>
+    /// <summary>A button. Nothing clicks it here: the host calls the click handler itself.</summary>
     public class Button : Selectable
     {
         /// <summary>The click event type.</summary>
@@ -69,12 +51,6 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get => m_OnClick;
-            set => m_OnClick = value;
-        }
     }
 
     /// <summary>A slider: holds a value between its minimum and maximum.</summary>
@@ -84,19 +60,7 @@ namespace UnityEngine.UI
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private float m_Value = 0f;
 
-        public float minValue
-        {
-            get => m_MinValue;
-            set => m_MinValue = value;
-        }
-
-        public float maxValue
-        {
-            get => m_MaxValue;
-            set => m_MaxValue = value;
-        }
-
-        /// <summary>The value, clamped to [minValue, maxValue].</summary>
+        /// <summary>The value, clamped to the slider's range.</summary>
         public float value
         {
             get => m_Value;
@@ -134,12 +98,6 @@ namespace UnityEngine.UI
             {
                 get => m_Text;
                 set => m_Text = value;
-            }
-
-            public Sprite image
-            {
-                get => m_Image;
-                set => m_Image = value;
             }
         }
 

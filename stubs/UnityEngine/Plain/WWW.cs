@@ -4,14 +4,9 @@ namespace UnityEngine
     /// <summary>A download that is not available on this platform: done at once, progress 1, with an error.</summary>
     public class WWW : CustomYieldInstruction
     {
-        WWW(string url)
+        WWW()
         {
-            this.url = url;
         }
-
-        public string url { get; }
-
-        public bool isDone => true;
 
         public float progress => 1f;
 
@@ -23,7 +18,7 @@ namespace UnityEngine
         public static WWW LoadFromCacheOrDownload(string url, int version)
         {
             Debug.Log("WWW.LoadFromCacheOrDownload(" + url + "): not available on this platform");
-            return new WWW(url);
+            return new WWW();
         }
     }
 }
