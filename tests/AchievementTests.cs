@@ -59,7 +59,7 @@ public class AchievementTests
         coins.SetData(150);
         EngineHost.RunFrames(2);
         Assert.False(panel.activeSelf);
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
+        Harness.AssertNoFaults();
     }
 
     [Theory]
@@ -92,7 +92,7 @@ public class AchievementTests
         EngineHost.PressKey(KeyCode.Escape);
         EngineHost.RunFrame();
         Assert.False(display.gameObject.activeSelf);
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception"));
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -148,6 +148,6 @@ public class AchievementTests
             Assert.Equal("LevelSelect", active());
         }
         Assert.True(Stored().HasViewedFinalBossSuccessScreen && Stored().HasViewedAllEmblemsSuccessScreen);
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception"));
+        Harness.AssertNoFaults();
     }
 }

@@ -47,7 +47,7 @@ public class BootSceneTests
 
         Assert.Equal("LevelSelect", ActiveScene);
         Assert.Equal((1, 1, 1), (loadingComplete, poolsComplete, fadeComplete));
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
+        Harness.AssertNoFaults();
     }
 
     [Theory]

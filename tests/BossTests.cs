@@ -64,7 +64,7 @@ public class BossTests
         Assert.Equal(1f, GameManager.Statistics[eStatisticType.BossesDefeatedAsKD.ToString()].GetData("world_prehistory"));
         Assert.Equal(0f, GameManager.Statistics[eStatisticType.BossesDefeatedAsCM.ToString()].GetData("world_prehistory"));
         Assert.Equal(1f, GameManager.Statistics[eStatisticType.TimersCollectedDuringBoss.ToString()].GetData());
-        AssertNoFaults();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -101,7 +101,7 @@ public class BossTests
         Assert.False(boss.enabled);
         Assert.Equal(0f, GameManager.Statistics[eStatisticType.BossesDefeatedAsCM.ToString()].GetData("world_prehistory"));
         Assert.Equal(0f, GameManager.Statistics[eStatisticType.TimersCollectedDuringBoss.ToString()].GetData());
-        AssertNoFaults();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -124,7 +124,7 @@ public class BossTests
             Assert.True(EngineHost.RunUntil(() => sequence.Complete, 1200));
             Assert.True(Vector3.Distance(helper.transform.position + Vector3.up * 5, minion.position) < 0.01f);
         }
-        AssertNoFaults();
+        Harness.AssertNoFaults();
     }
 
     /// <summary>Boots and plays the boss level of the first world, its scene built from G6/Boss as LevelHarness does.</summary>
@@ -150,12 +150,6 @@ public class BossTests
         ((IPointerDownHandler)input).OnPointerDown(new PointerEventData { position = new Vector2(900, 500) });
         ((IDragHandler)input).OnDrag(new PointerEventData { position = new Vector2(1300, 500), delta = new Vector2(400, 0) });
         ((IPointerUpHandler)input).OnPointerUp(new PointerEventData { position = new Vector2(1300, 500) });
-    }
-
-    /// <summary>Nothing was logged as an exception or an error.</summary>
-    internal static void AssertNoFaults()
-    {
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
     }
 
     /// <summary>The clip of the sound a player started last (until the sound ends).</summary>

@@ -33,7 +33,7 @@ public class CameraTests
         Assert.Equal(-0.5f * (camera.position.x - start.x), parallax.transform.localPosition.x, 3);
         Assert.Equal(groups[2].position.x + 10f, groups[0].position.x, 3);
         Assert.Equal(groups[2].position.x - 10f, groups[1].position.x, 3);
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception"));
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -60,6 +60,6 @@ public class CameraTests
         Assert.True(camera.transform.position.y > player.Pawn.transform.position.y);
         Assert.True(EngineHost.RunUntil(() => camera.orthographicSize > 4.99f, 300));
         Assert.True(player.Pawn.IsGrounded);
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception"));
+        Harness.AssertNoFaults();
     }
 }

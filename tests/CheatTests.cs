@@ -29,7 +29,7 @@ public class CheatTests
         SaveData stored = AchievementTests.Stored();
         Assert.True(stored.CoinsCollected == 0 && stored.LevelFlags.Count == 0 && stored.UnviewedDatabaseEntryUnlocks.Count == 0);
         Assert.Equal(0, profile.GetData().CoinsCollected);
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -60,6 +60,6 @@ public class CheatTests
             Assert.Equal(hold > 0f, pawn.transform.position.y > y + 0.1f);
             EngineHost.RunUntil(() => movement.IsGrounded, 300);
         }
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception"));
+        Harness.AssertNoFaults();
     }
 }

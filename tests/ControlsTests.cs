@@ -70,11 +70,6 @@ static class G4
     {
         return Harness.Get<FiniteStateMachine<eState>>(player, "fsm").CurrentState;
     }
-
-    public static void AssertNoException()
-    {
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
-    }
 }
 
 /// <summary>J10 player controls: touches -> ContactInput -> PlayerController's queue and state machine -> the pawn.</summary>
@@ -99,7 +94,7 @@ public class ControlsTests
         EngineHost.RunFrame();
         Assert.Equal(eState.Running, G4.State(player));
         Assert.Equal(1, landings);
-        G4.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Theory]
@@ -122,7 +117,7 @@ public class ControlsTests
         EngineHost.RunSeconds(0.3f);
         Assert.True(player.Pawn.IsGrounded);
         Assert.Equal(eState.Running, G4.State(player));
-        G4.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -164,7 +159,7 @@ public class ControlsTests
         Assert.True(EngineHost.RunUntil(() => player.Pawn.IsGrounded, 30));
         EngineHost.RunFrame();
         Assert.Equal(eState.Running, G4.State(player));
-        G4.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -185,7 +180,7 @@ public class ControlsTests
         Assert.False(player.Pawn.IsSliding);
         Assert.True(player.Pawn.transform.position.x > x + 10.5f);
         Assert.True(player.Pawn.IsGrounded);
-        G4.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -202,6 +197,6 @@ public class ControlsTests
         Assert.True(enemy.IsDead);
         Assert.Equal(0f, Harness.Get<float>(enemy, "currentHealth"));
         Assert.False(player.Pawn.Invincible);
-        G4.AssertNoException();
+        Harness.AssertNoFaults();
     }
 }

@@ -39,7 +39,7 @@ public class CutsceneTests
         Assert.Equal(1, ended);
         Assert.Equal(1f, Time.timeScale);
         Assert.Null(cutscenes[1].GetComponentInChildren<SkeletonGraphic>());
-        BossTests.AssertNoFaults();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -83,7 +83,7 @@ public class CutsceneTests
         Assert.True(successTutorial.transform.Find("Overlay").gameObject.activeSelf);
         Assert.Equal("Audio/VO/Tutorial/UseCoins", BossTests.LastClip(successTutorial.GetComponent<SoundPlayer>()));
         Assert.True(GameManager.GetMainPlayer().GetPlayerProfile().GetData().HasSuccessScreenBeenDisplayedOnce);
-        BossTests.AssertNoFaults();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -126,7 +126,7 @@ public class CutsceneTests
         EngineHost.RunSeconds(0.5f);
         Assert.False(boss.gameObject.activeSelf);
         Assert.True(pawn.position.x > x + 1f);
-        BossTests.AssertNoFaults();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -159,6 +159,6 @@ public class CutsceneTests
         Assert.True(fade.color.a < 1f);
         EngineHost.RunSeconds(0.5f);
         Assert.True(scene.transform.Find("Fade") == null);
-        BossTests.AssertNoFaults();
+        Harness.AssertNoFaults();
     }
 }

@@ -43,7 +43,7 @@ public class DamageTests
         Assert.True(player.IsControllerActive);
         Assert.False(player.Pawn.Invincible);
         Assert.Equal(LayerMask.NameToLayer("Player"), player.Pawn.gameObject.layer);
-        G4.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Theory]
@@ -85,7 +85,7 @@ public class DamageTests
         Assert.True(Hit(player));
         Assert.False(player.IsControllerActive);
         Assert.Equal(3, Coins);
-        G4.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -110,6 +110,6 @@ public class DamageTests
         Assert.True(EngineHost.RunUntil(() => player.Pawn.IsGrounded, 180));
         EngineHost.RunFrame();
         Assert.Equal(0f, GameManager.Statistics[eStatisticType.EnemiesDefeatedInAir.ToString()].GetData());
-        G4.AssertNoException();
+        Harness.AssertNoFaults();
     }
 }

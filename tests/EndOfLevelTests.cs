@@ -53,7 +53,7 @@ public class EndOfLevelTests
         Assert.Equal(scene, SceneManager.GetActiveScene().name);
         Assert.Equal(startupState ?? "NONE", CommonLevelSelectUIController.StartupState.ToString());
         Assert.Equal(1f, Time.timeScale);
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception"));
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -79,7 +79,7 @@ public class EndOfLevelTests
         Assert.Equal(1f, Stat(eStatisticType.LevelsWithAllEmblemsCollected));
         Assert.Equal(1f, Stat(eStatisticType.LevelsCompleted));
         Assert.Contains(Harness.Log, line => line.Contains("levelResult=Win") && line.Contains("emblemsEarned=3"));
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception"));
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -152,7 +152,7 @@ public class EndOfLevelTests
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<FailureMenuController>());
         Assert.Null(UnityEngine.Object.FindObjectOfType<SuccessMenuController>());
         Assert.Equal(eGameWinState.Loss, gameMode.LevelScoring.WinState);
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception"));
+        Harness.AssertNoFaults();
         Assert.Contains(Harness.Log, line => line.Contains("levelResult=Loss"));
         SaveData data = SavedData();
         Assert.Equal(0, data.LevelEmblems[Kid].CountEmblemsSet("level_tutorial"));

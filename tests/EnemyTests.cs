@@ -43,7 +43,7 @@ public class EnemyTests
         Assert.Null(ai.Pawn);
         Assert.Same(enemy.gameObject, FactoryDatabase.Instance.RequestObjectFromFactory(eFactoryObjects.FlyingEnemy, true));
         Assert.Equal(0, hits);
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -60,7 +60,7 @@ public class EnemyTests
         Assert.Equal(0, attacks);
         Assert.True(EngineHost.RunUntil(() => hits > 0, 600));
         Assert.True(attacks > 0);
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -73,7 +73,7 @@ public class EnemyTests
         Assert.True(PlayerX < 22.5f);
         EngineHost.RunFrame();
         Assert.Empty(Object.FindObjectsOfType<SimpleProjectile>());
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -97,7 +97,7 @@ public class EnemyTests
         EngineHost.RunSeconds(0.3f);
         Assert.All(Object.FindObjectsOfType<CoinPickup>(), coin => Assert.True(coin.PickupCollider.enabled));
         Assert.False(pinata.gameObject.activeSelf);
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -109,7 +109,7 @@ public class EnemyTests
         Assert.True(EngineHost.RunUntil(() => LevelHarness.Player.Pawn.Velocity.y > 3, 300));
         Assert.InRange(PlayerX, 7, 8.5f);
         Assert.Equal(0, GameManager.Statistics[eStatisticType.HeadsJumpedOnInARow.ToString()].GetData());
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -120,7 +120,7 @@ public class EnemyTests
 
         Assert.True(EngineHost.RunUntil(() => hits > 0, 300));
         Assert.True(PlayerX < 8);
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -140,7 +140,7 @@ public class EnemyTests
         RunUntilPlayerAt(24.5f);
         Assert.True(first.transform.position.y > 0.5f);
         Assert.True(EngineHost.RunUntil(() => !first.gameObject.activeSelf, 120));
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -152,7 +152,7 @@ public class EnemyTests
         Assert.True(EngineHost.RunUntil(() => LevelHarness.Player.Pawn.Velocity.y > 3, 300));
         Assert.InRange(PlayerX, 8, 8.5f);
         Assert.True(LevelHarness.Player.Pawn.Velocity.x > 8);
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -167,7 +167,7 @@ public class EnemyTests
         EngineHost.RunSeconds(0.6f);
         Assert.Equal(22, enemy.transform.position.x, 1);
         Assert.IsType<IdleAIController>(enemy.PawnController);
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Theory]
@@ -192,6 +192,6 @@ public class EnemyTests
 
         Assert.Equal(moves, moved > 0.3f);
         Assert.True(lowest > start.y - 0.1f);
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 }

@@ -73,6 +73,12 @@ public static class Harness
         return UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path)).GetComponent<T>();
     }
 
+    /// <summary>Nothing went wrong: no error was logged and no exception escaped a message or coroutine.</summary>
+    public static void AssertNoFaults()
+    {
+        Xunit.Assert.DoesNotContain(Log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
+    }
+
     /// <summary>When the scene loads, its objects are instantiated from the prefab at <paramref name="prefabPath"/>.</summary>
     public static void SceneFromPrefab(eScene scene, string prefabPath)
     {

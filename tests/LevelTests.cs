@@ -31,6 +31,6 @@ public class LevelTests
         Assert.Equal(StringUtilities.ToTime(gameMode.GameState.Timer.TimeLeft), Harness.Get<Text>(gameMode.MainHUD, "timerText").text);
         Assert.Equal("0", Harness.Get<Text>(gameMode.MainHUD, "coinText").text);
         Assert.Contains(Harness.Log, line => line.Contains("TrackState Level Start") && line.Contains("characterName=" + characterName));
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
+        Harness.AssertNoFaults();
     }
 }

@@ -51,7 +51,7 @@ public class LocalizationTests
         // Past the last language it wraps to the first.
         cycle.Cycle();
         Assert.Equal("English", LocalizationManager.CurrentLanguage);
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
+        Harness.AssertNoFaults();
     }
 
     [Fact]

@@ -49,7 +49,7 @@ public class MainMenuTests
             Assert.Equal(eGameDatabaseLevels.level_tutorial, SavedProfile.SelectedLevel);
             Assert.Equal(eGameDatabaseWorlds.world_tutorial, SavedProfile.SelectedWorld);
         }
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -116,6 +116,6 @@ public class MainMenuTests
         Assert.True(menu.PrivacyMenuGameObject.activeSelf);
         PressEscape();
         Assert.False(menu.PrivacyMenuGameObject.activeSelf);
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
+        Harness.AssertNoFaults();
     }
 }

@@ -41,7 +41,7 @@ public class PauseTests
         Assert.Equal(music, Volume(eSoundGroup.Music));
         Assert.False(Harness.Get<GameObject>(gameMode.PauseController, "pauseScreen").activeSelf);
         Assert.Equal(timeLeft - 1, gameMode.GameState.Timer.TimeLeft, 1);
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception"));
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -94,6 +94,6 @@ public class PauseTests
         Assert.Equal(restart ? eGameState.WaitingToStartGame : (eGameState?)null, GameManager.ActiveGameMode?.GameState.StateMachine.CurrentState);
         Assert.Equal(restart ? "NONE" : "LEVEL", CommonLevelSelectUIController.StartupState.ToString());
         Assert.Contains(Harness.Log, line => line.Contains("levelResult=Abandon"));
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception"));
+        Harness.AssertNoFaults();
     }
 }

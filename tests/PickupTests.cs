@@ -28,7 +28,7 @@ public class PickupTests
         // The pickups' one-shot effects go back to their pool once their particles stop.
         EngineHost.RunSeconds(0.5f);
         Assert.Empty(Object.FindObjectsOfType<Effect>());
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -49,7 +49,7 @@ public class PickupTests
         Assert.True(first == null);
         Assert.True(second != null && second.activeSelf);
         Assert.Equal(new[] { eGameDatabasePowerups.powerup_supershoes }, LevelHarness.Player.ActivePowerups);
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -62,7 +62,7 @@ public class PickupTests
         AssertEnded(shoes, eGameDatabasePowerups.powerup_supershoes);
 
         Assert.Same(shoes, PickUp<SuperShoes>("SuperShoesPickup", 30));
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -80,7 +80,7 @@ public class PickupTests
 
         EngineHost.RunSeconds(7);
         AssertEnded(magnet, eGameDatabasePowerups.powerup_magnet);
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -98,7 +98,7 @@ public class PickupTests
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("Default", mixer.ActiveSnapshot.name);
         AssertEnded(fumes, eGameDatabasePowerups.powerup_fumes);
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -117,7 +117,7 @@ public class PickupTests
 
         EngineHost.RunSeconds(3);
         AssertEnded(shield, eGameDatabasePowerups.powerup_shield);
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -131,7 +131,7 @@ public class PickupTests
 
         Assert.Equal(4, Object.FindObjectsOfType<SimpleProjectile>().Length);
         AssertEnded(glove, eGameDatabasePowerups.powerup_tranquilizer);
-        G5Scene.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     /// <summary>Places the boost's pickup in the player's path, runs until it is collected and returns the boost on the pawn.</summary>
@@ -186,10 +186,5 @@ static class G5Scene
             ((IDragHandler)input).OnDrag(new PointerEventData { position = new Vector2(500, 500) + delta, delta = delta });
         }
         ((IPointerUpHandler)input).OnPointerUp(new PointerEventData { position = new Vector2(500, 500) + delta });
-    }
-
-    public static void AssertNoException()
-    {
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception"));
     }
 }

@@ -117,7 +117,7 @@ static class G2Scene
 
     public static void Logged(params string[] parts) => Assert.Contains(Harness.Log, line => parts.All(line.Contains));
 
-    public static void NoExceptions() => Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
+    public static void NoExceptions() => Harness.AssertNoFaults();
 }
 
 /// <summary>J5 world select, J6 level and character select and the panels' states.</summary>

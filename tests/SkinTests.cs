@@ -58,7 +58,7 @@ public class SkinTests
         G4.Swipe(player, new Vector2(200, 0));
         EngineHost.RunSeconds(0.2f);
         Assert.Equal(new[] { "kiddanger_jetboots", "body", "hands", "kiddanger_securitypockets" }, Worn(skeleton));
-        G4.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -77,7 +77,7 @@ public class SkinTests
         Assert.Equal(new[] { "armor_feet", "kiddanger_powerarmor", "hands", "belt" }, Worn(skeleton));
         Press(KeyCode.Semicolon);
         Assert.Equal(SlotNames, Worn(skeleton));
-        G4.AssertNoException();
+        Harness.AssertNoFaults();
     }
 
     static void Press(KeyCode key)

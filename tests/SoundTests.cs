@@ -48,7 +48,7 @@ public class SoundTests
         EngineHost.RunSeconds(0.6f);
         Assert.Null(source.clip);
         Assert.True(source.GetComponent<AudioSourceController>().IsAvailable());
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception"));
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -96,7 +96,7 @@ public class SoundTests
         Assert.False(gameMode.MusicPlayer.IsPlaying(1));
         Assert.True(EngineHost.RunUntil(() => gameMode.MusicPlayer.IsPlaying(1), 600));
         Assert.InRange(gameMode.GameState.Timer.TimeLeft, 120f * 0.99f - 0.05f, 120f * 0.99f);
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception"));
+        Harness.AssertNoFaults();
     }
 
     [Fact]
@@ -119,6 +119,6 @@ public class SoundTests
         Assert.Equal(-10f, Group(eSoundGroup.Master).Volume);
         Assert.Equal(-10f, Group(eSoundGroup.Stingers).Volume);
         Assert.True(Source(eSoundGroup.Stingers, stinger).isPlaying);
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception"));
+        Harness.AssertNoFaults();
     }
 }

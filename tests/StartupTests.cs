@@ -23,7 +23,7 @@ public class StartupTests
         Assert.Contains(Harness.Log, line => line.Contains("newPlayer"));
         Assert.Contains(Harness.Log, line => line.Contains("gameStarted"));
         Assert.Equal(GameDatabase.Instance.Achievements.Count, AchievementDisplayController.Instance.ContentTransform.childCount);
-        Assert.DoesNotContain(Harness.Log, line => line.StartsWith("Exception") || line.StartsWith("Error"));
+        Harness.AssertNoFaults();
 
         // A second Initialize changes nothing (the statistics would be added twice and throw).
         GameManager.Initialize();
