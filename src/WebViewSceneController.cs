@@ -23,18 +23,6 @@ public class WebViewSceneController : MonoBehaviour
 
     #endregion
 
-    #region Properties
-
-    /// <summary>
-    /// Index of the page shown, or -1 when none is.
-    /// </summary>
-    public int OpenPage
-    {
-        get { return openPage; }
-    }
-
-    #endregion
-
     #region Methods
 
     public void OpenWebView(int index)

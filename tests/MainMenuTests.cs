@@ -105,14 +105,12 @@ public class MainMenuTests
         // Privacy pages by index; Escape closes the page first, then the menu.
         menu.OnPrivacyPolicyClicked();
         PrivacyMenuController privacy = menu.PrivacyMenuGameObject.GetComponent<PrivacyMenuController>();
-        WebViewSceneController webView = Harness.Get<WebViewSceneController>(privacy, "webViewSceneController");
         privacy.OnSummaryOfChanges();
-        Assert.Equal(3, webView.OpenPage);
+        Assert.Equal("Log: Web view: open Summary of Changes", Harness.Log[Harness.Log.Count - 1]);
         privacy.OnArbitrationFAQ();
-        Assert.Equal(2, webView.OpenPage);
-        Assert.Contains("Log: Web view: close Summary of Changes", Harness.Log);
+        Assert.Equal(new[] { "Log: Web view: close Summary of Changes", "Log: Web view: open Arbitration FAQ" }, Harness.Log.GetRange(Harness.Log.Count - 2, 2));
         PressEscape();
-        Assert.Equal(-1, webView.OpenPage);
+        Assert.Contains("Log: Web view: close Arbitration FAQ", Harness.Log);
         Assert.True(menu.PrivacyMenuGameObject.activeSelf);
         PressEscape();
         Assert.False(menu.PrivacyMenuGameObject.activeSelf);
