@@ -53,5 +53,6 @@ public enum eFactoryObjects
     PointToPointAI,
     JumpAI,
     PinataAI,
-    Firework
+    Firework,
+    WarpDoor
 }

@@ -1,8 +1,9 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 
-/// <summary>J12 enemies and hazards: spawn nodes, AI controllers, projectiles, stomps, spikes, piñatas, fireworks.</summary>
+/// <summary>J12 enemies and hazards: spawn nodes, AI controllers, projectiles, stomps, spikes, piñatas, fireworks, warp doors, trigger events.</summary>
 public class EnemyTests
 {
     int hits;
@@ -193,5 +194,95 @@ public class EnemyTests
         Assert.Equal(moves, moved > 0.3f);
         Assert.True(lowest > start.y - 0.1f);
         Harness.AssertNoFaults();
+    }
+
+    [Fact]
+    public void AWarpDoorOpensForThePlayerAndWarpsItToTheExitOfItsNode()
+    {
+        Play();
+        G5Scene.Place("WarpDoor", 8).transform.position += Vector3.up * 3;
+        G5Scene.Place("WarpDoor", 20);
+        RunUntilPlayerAt(5.5f);
+        Animator raised = Object.FindObjectOfType<WarpDoor>().DoorAnimator;
+        Assert.True(raised.GetBool("isOpen"));
+
+        // The player passed below the raised door: it closes a second after opening.
+        RunUntilPlayerAt(14);
+        Assert.False(raised.GetBool("isOpen"));
+        WarpDoor door = Object.FindObjectsOfType<WarpDoor>().Single(d => d.transform.position.x == 20);
+        Assert.False(door.DoorAnimator.GetBool("isOpen"));
+        RunUntilPlayerAt(17);
+        Assert.True(door.DoorAnimator.GetBool("isOpen"));
+
+        // Touching it moves the player to the exit node plus the door's spawn offset, where the portal effect plays.
+        Assert.True(EngineHost.RunUntil(() => PlayerX > 50, 120));
+        Assert.Equal(61.5f, PlayerX, 1);
+        Assert.Equal(61.5f, Object.FindObjectOfType<Effect>().transform.position.x, 1);
+        EngineHost.RunSeconds(1.5f);
+        Assert.True(door.DoorAnimator.GetBool("isOpen"));
+        Assert.Equal(0, hits);
+        Harness.AssertNoFaults();
+    }
+
+    [Fact]
+    public void ASwitchFiresItsKillZoneOnceAndTheSpikeballInsideDiesLaunched()
+    {
+        Play();
+        GameObject zone = G5Scene.Place("KillZone", 14);
+        UnityEvent onSwitch = Harness.Get<UnityEvent>(zone.GetComponentInChildren<EventTrigger>(), "onEvent");
+        int switched = 0;
+        onSwitch.AddListener(() => switched++);
+        onSwitch.AddListener(zone.GetComponent<DestroyAllInTrigger>().DestroyAll);
+        CharacterPawn ball = zone.GetComponentInChildren<CharacterPawn>();
+        Transform skin = ball.transform.Find("Skin"), badge = ball.transform.Find("Badge");
+        RunUntilPlayerAt(6.5f);
+        Assert.False(ball.IsDead);
+        Assert.True(skin.gameObject.activeSelf);
+
+        RunUntilPlayerAt(8.5f);
+        Assert.Equal(1, switched);
+        Assert.True(ball.IsDead);
+        Assert.True(ball.Velocity.y > 4);
+        Assert.Equal(0.3f, ball.GravityScale);
+        Assert.False(skin.gameObject.activeSelf);
+        Assert.Equal(14, Object.FindObjectOfType<Effect>().transform.position.x);
+        Assert.Null(badge.parent);
+        Assert.Equal(0, hits);
+        Harness.AssertNoFaults();
+    }
+
+    [Fact]
+    public void APlayerNotHitRecentlyEventIgnoresTheInvinciblePlayerThenFiresOnce()
+    {
+        LevelHarness.Play(eGameDatabaseLevels.level_prehistory01, eGameDatabaseCharacters.character_kiddanger, null, eGameDatabaseUpgrades.upgrade_armor);
+        G5Scene.Place("Spikes", 7);
+        int[] fired = new int[2];
+        for (int i = 0; i < 2; i++)
+        {
+            int n = i;
+            Harness.Get<UnityEvent>(G5Scene.Place("NotHit", 9 + 11 * i).GetComponent<PlayerNotHitRecentlyEvent>(), "onEventCompleted").AddListener(() => fired[n]++);
+        }
+
+        RunUntilPlayerAt(22);
+        Assert.Equal(new[] { 0, 1 }, fired);
+        Harness.AssertNoFaults();
+    }
+
+    [Fact]
+    public void ATileChunkEventFiresOnceOutsideABossBattle()
+    {
+        Play();
+        TilechunkEvent chunk = new GameObject("Chunk").AddComponent<TilechunkEvent>();
+        int entered = 0, exited = 0, announced = 0;
+        chunk.OnEnabled.AddListener(() => entered++);
+        chunk.OnDisabled.AddListener(() => exited++);
+        TilechunkEvent.OnTileChunkEnabled += c => announced += c == chunk ? 1 : 0;
+        for (int i = 0; i < 2; i++)
+        {
+            chunk.OnCameraEnterEvent();
+            chunk.OnCameraExitEvent();
+        }
+
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { entered, exited, announced });
     }
 }
