@@ -62,4 +62,67 @@ public class CheatTests
         }
         Harness.AssertNoFaults();
     }
+
+    static void Press(KeyCode key)
+    {
+        EngineHost.PressKey(key);
+        EngineHost.RunFrame();
+        EngineHost.ReleaseKey(key);
+    }
+
+    static int StoredCoins(string profileName)
+    {
+        PlayerProfile stored = new PlayerProfile(profileName);
+        stored.LoadProfile();
+        return stored.GetData().CoinsCollected;
+    }
+
+    [Fact]
+    public void DebugKeysSaveClearAndWipeEverySavedProfile()
+    {
+        // An earlier session saved profile1; this one's debug scene manager makes and loads profile0 at Start.
+        Harness.Reset();
+        PlayerProfileManager.GetPlayerProfile("profile1").GetData().CoinsCollected = 20;
+        PlayerProfileManager.GetPlayerProfile("profile1").SaveProfile();
+        string folder = EngineHost.PersistentDataPath;
+        Harness.Reset();
+        EngineHost.PersistentDataPath = folder;
+        new GameObject("DebugGameManager").AddComponent<DebugGameManager>();
+        EngineHost.RunFrame();
+
+        // S saves profile0, C clears it, W clears every saved profile and saves an empty name list.
+        PlayerProfile profile = PlayerProfileManager.GetPlayerProfile("profile0");
+        profile.GetData().CoinsCollected = 50;
+        Assert.Equal(0, StoredCoins("profile0"));
+        Press(KeyCode.S);
+        Assert.Equal(50, StoredCoins("profile0"));
+        Press(KeyCode.C);
+        Assert.Equal(new[] { 0, 0, 20 }, new[] { StoredCoins("profile0"), profile.GetData().CoinsCollected, StoredCoins("profile1") });
+        profile.GetData().CoinsCollected = 30;
+        Press(KeyCode.S);
+        Press(KeyCode.W);
+        Assert.Equal(new[] { 0, 0, 0 }, new[] { StoredCoins("profile0"), profile.GetData().CoinsCollected, StoredCoins("profile1") });
+        Assert.Equal("", PlayerPrefs.GetString("PROFILES"));
+        Assert.Contains("Log: CLEARING ALL SAVED PROFILES!!!", Harness.Log);
+        Harness.AssertNoFaults();
+    }
+
+    [Fact]
+    public void DebugMoverRunsAtItsSpeedAndDebugBossButtonsReturnToLevelSelect()
+    {
+        Harness.Boot();
+        DebugCharacterMovement mover = new GameObject("Mover").AddComponent<DebugCharacterMovement>();
+        EngineHost.RunSeconds(1f);
+        Assert.Equal(10f, mover.transform.position.x, 1);
+
+        foreach (System.Action<DebugBossBattle> button in new System.Action<DebugBossBattle>[] { b => b.OnWinBossBattle(), b => b.OnLoseBossBattle() })
+        {
+            DebugBossBattle battle = new GameObject("Battle").AddComponent<DebugBossBattle>();
+            button(battle);
+            Assert.True(EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel()));
+            Assert.Equal("LevelSelect", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.True(battle == null);
+        }
+        Harness.AssertNoFaults();
+    }
 }

@@ -121,4 +121,58 @@ public class SoundTests
         Assert.True(Source(eSoundGroup.Stingers, stinger).isPlaying);
         Harness.AssertNoFaults();
     }
+
+    /// <summary>A scene object under the source, its T set up as serialized: may play the clip on the source's event.</summary>
+    static void RandomSound<T>(Component source, string field, AudioClip clip, float chance) where T : MonoBehaviour
+    {
+        GameObject holder = new GameObject(clip.name);
+        holder.SetActive(false);
+        holder.transform.SetParent(source.transform);
+        T sound = holder.AddComponent<T>();
+        Harness.Set(sound, field, source);
+        Harness.Set(sound, "soundPlayer", Player(eSoundGroup.VoiceOver, clip, 200));
+        Harness.Set(sound, "soundToPlay", eSoundTypes.Fanfare);
+        Harness.Set(sound, "chanceOfPlaying", chance);
+        holder.SetActive(true);
+    }
+
+    [Theory]
+    [InlineData(eGameDatabaseLevels.level_prehistory01)]
+    [InlineData(eGameDatabaseLevels.level_tutorial)]
+    public void RandomSoundsPlayOnHitDeathAndPickupButOnlyOnDeathInTheTutorial(eGameDatabaseLevels level)
+    {
+        bool tutorial = level == eGameDatabaseLevels.level_tutorial;
+        LevelHarness.Play(level, eGameDatabaseCharacters.character_kiddanger);
+        CharacterPawn player = LevelHarness.Player.Pawn;
+        CharacterPawn enemy = FactoryDatabase.Instance.RequestObjectFromFactory(eFactoryObjects.GroundEnemy).GetComponent<CharacterPawn>();
+        AudioClip hit = Clip("Hit", 0.1f), death = Clip("Death", 10f), pickup = Clip("Pickup", 10f), never = Clip("Never", 10f);
+        RandomSound<RandomSoundOnApplyDamage>(enemy.GetComponentInChildren<SpikeBody>(), "spikeBody", hit, 1f);
+        RandomSound<RandomSoundOnDeath>(enemy, "pawn", death, 1f);
+
+        // Its spike hits the player thrice: one roll per enable, so the second hit is silent; the enemy back from its pool rolls again.
+        for (int i = 0; i < 3; i++)
+        {
+            if (i == 2)
+            {
+                enemy.ReturnToPool();
+                FactoryDatabase.Instance.RequestObjectFromFactory(eFactoryObjects.GroundEnemy);
+            }
+            enemy.transform.position = player.transform.position + new Vector3(3, 0, 0);
+            Assert.True(EngineHost.RunUntil(() => player.Invincible, 120));
+            Assert.Equal(!tutorial && i != 1, Source(eSoundGroup.VoiceOver, hit) != null);
+            Assert.True(EngineHost.RunUntil(() => !player.Invincible, 300));
+        }
+        enemy.ApplyDamage(new DamageData { Damage = 1000, Direction = Vector2.right, ID = 7 }, false);
+        Assert.True(enemy.IsDead);
+        Assert.NotNull(Source(eSoundGroup.VoiceOver, death));
+
+        Pickup coin = FactoryDatabase.Instance.RequestObjectFromFactory(eFactoryObjects.CoinPickup).GetComponent<Pickup>();
+        coin.transform.position = player.transform.position + new Vector3(3, 0.5f, 0);
+        RandomSound<RandomSoundOnPickup>(coin, "pickup", pickup, 1f);
+        RandomSound<RandomSoundOnPickup>(coin, "pickup", never, 0f);
+        Assert.True(EngineHost.RunUntil(() => !coin.gameObject.activeSelf, 300));
+        Assert.Equal(!tutorial, Source(eSoundGroup.VoiceOver, pickup) != null);
+        Assert.Null(Source(eSoundGroup.VoiceOver, never));
+        Harness.AssertNoFaults();
+    }
 }
