@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -28,7 +27,7 @@ public class BossTests
         // First stage: the boss crashes, the player punches it down to the first threshold.
         boss.SendMessage("Crash");
         Assert.Equal("G6/CrashKD", LastClip(playerVO));
-        Punch();
+        G5Scene.Swipe(new Vector2(400, 0));
         Assert.True(EngineHost.RunUntil(() => boss.Health == 10f, 60));
         Assert.False(boss.Crashed);
 
@@ -42,7 +41,7 @@ public class BossTests
         Assert.Equal("G6/FaceDistressed", hud.transform.Find("Face").GetComponent<Image>().sprite.name);
         boss.SendMessage("BossTransitionComplete", landing);
         boss.SendMessage("Crash");
-        Punch();
+        G5Scene.Swipe(new Vector2(400, 0));
         EngineHost.RunSeconds(1f);
         Assert.Equal(10f, boss.Health);
 
@@ -50,7 +49,7 @@ public class BossTests
         // clip ends the fight.
         Assert.True(EngineHost.RunUntil(() => boss.transform.position.x > 85f, 600));
         boss.SendMessage("Crash");
-        Punch();
+        G5Scene.Swipe(new Vector2(400, 0));
         Assert.True(EngineHost.RunUntil(() => boss.Health <= 0f, 60));
         Assert.False(hud.GetComponent<Animator>().GetBool("isHUDActivating"));
         boss.SendMessage("DefeatBoss");
@@ -78,7 +77,7 @@ public class BossTests
         Assert.True(EngineHost.RunUntil(() => LastClip(playerVO) == "G6/TauntCM", 10));
 
         // Punches land only while the boss is crashed.
-        Punch();
+        G5Scene.Swipe(new Vector2(400, 0));
         EngineHost.RunSeconds(1f);
         Assert.Equal(20f, boss.Health);
 
@@ -91,7 +90,7 @@ public class BossTests
         EngineHost.RunSeconds(2.1f);
         Assert.False(boss.Crashed);
         Assert.Equal(3f, boss.DurationOfCrash);
-        Punch();
+        G5Scene.Swipe(new Vector2(400, 0));
         EngineHost.RunSeconds(1f);
         Assert.Equal(20f, boss.Health);
 
@@ -127,29 +126,10 @@ public class BossTests
         Harness.AssertNoFaults();
     }
 
-    /// <summary>Boots and plays the boss level of the first world, its scene built from G6/Boss as LevelHarness does.</summary>
+    /// <summary>Boots and plays the boss level of the first world, its scene built from G6/Boss.</summary>
     static GameMode Play(eGameDatabaseCharacters character)
     {
-        Harness.Boot();
-        LevelGameDatabaseEntry entry = GameDatabase.Instance.GetLevel(eGameDatabaseLevels.level_prehistoryBoss);
-        Harness.SceneFromPrefab(entry.PrimaryScene, "G6/Boss");
-        GameManager.SelectedWorld = eGameDatabaseWorlds.world_prehistory;
-        GameManager.SelectedLevel = eGameDatabaseLevels.level_prehistoryBoss;
-        GameManager.SelectedCharacter = character;
-        LevelManager.Instance.LoadLevel(entry.PrimaryScene);
-        EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel(), 3000);
-        GameManager.ActiveGameMode.SendMessage("SetGameInProgress");
-        EngineHost.RunFrame();
-        return GameManager.ActiveGameMode;
-    }
-
-    /// <summary>A swipe right on the player's touch input: a punch.</summary>
-    static void Punch()
-    {
-        ContactInput input = LevelHarness.Player.GetComponent<ContactInput>();
-        ((IPointerDownHandler)input).OnPointerDown(new PointerEventData { position = new Vector2(900, 500) });
-        ((IDragHandler)input).OnDrag(new PointerEventData { position = new Vector2(1300, 500), delta = new Vector2(400, 0) });
-        ((IPointerUpHandler)input).OnPointerUp(new PointerEventData { position = new Vector2(1300, 500) });
+        return LevelHarness.Play("G6/Boss", eGameDatabaseLevels.level_prehistoryBoss, character);
     }
 
     /// <summary>The clip of the sound a player started last (until the sound ends).</summary>

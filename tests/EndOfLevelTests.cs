@@ -11,15 +11,7 @@ public class EndOfLevelTests
     /// <summary>Plays the level on the G3/ShortLevel scene (1 s timers, no coins, enemies or end zone).</summary>
     static GameMode PlayShortLevel(eGameDatabaseLevels level)
     {
-        Harness.Boot();
-        LevelGameDatabaseEntry entry = GameDatabase.Instance.GetLevel(level);
-        Harness.SceneFromPrefab(entry.PrimaryScene, "G3/ShortLevel");
-        GameManager.SelectedLevel = level;
-        GameManager.SelectedCharacter = Kid;
-        LevelManager.Instance.LoadLevel(entry.PrimaryScene);
-        EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel(), 3000);
-        GameManager.ActiveGameMode.SendMessage("SetGameInProgress");
-        return GameManager.ActiveGameMode;
+        return LevelHarness.Play("G3/ShortLevel", level, Kid);
     }
 
     /// <summary>Runs the pawn into the end zone and fires the end clip's event; returns the success screen.</summary>

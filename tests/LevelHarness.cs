@@ -11,7 +11,13 @@ public static class LevelHarness
     /// <summary>Boots, loads the level for the character and runs it to InProgress; returns the running game mode.</summary>
     public static GameMode Play(eGameDatabaseLevels level, eGameDatabaseCharacters character, Action<LevelInfo> build = null, params eGameDatabaseUpgrades[] bought)
     {
-        GameMode gameMode = Load(level, character, build, bought);
+        return Play("Scenes/Level", level, character, build, bought);
+    }
+
+    /// <summary>As Play, with the level's primary scene built from the prefab at <paramref name="scene"/>.</summary>
+    public static GameMode Play(string scene, eGameDatabaseLevels level, eGameDatabaseCharacters character, Action<LevelInfo> build = null, params eGameDatabaseUpgrades[] bought)
+    {
+        GameMode gameMode = Load(scene, level, character, build, bought);
         gameMode.SendMessage("SetGameInProgress");
         EngineHost.RunFrame();
         return gameMode;
@@ -23,15 +29,21 @@ public static class LevelHarness
     /// </summary>
     public static GameMode Load(eGameDatabaseLevels level, eGameDatabaseCharacters character, Action<LevelInfo> build = null, params eGameDatabaseUpgrades[] bought)
     {
+        return Load("Scenes/Level", level, character, build, bought);
+    }
+
+    /// <summary>As Load, with the level's primary scene built from the prefab at <paramref name="scene"/>.</summary>
+    public static GameMode Load(string scene, eGameDatabaseLevels level, eGameDatabaseCharacters character, Action<LevelInfo> build = null, params eGameDatabaseUpgrades[] bought)
+    {
         Harness.Boot();
         foreach (eGameDatabaseUpgrades upgrade in bought)
         {
             GameManager.GetMainPlayer().GetPlayerProfile().GetData().Upgrades[upgrade.ToString()] = true;
         }
         LevelGameDatabaseEntry entry = GameDatabase.Instance.GetLevel(level);
-        EngineHost.RegisterSceneBuilder(entry.PrimaryScene.ToString(), scene =>
+        EngineHost.RegisterSceneBuilder(entry.PrimaryScene.ToString(), loaded =>
         {
-            LevelInfo levelInfo = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/Level")).GetComponent<LevelInfo>();
+            LevelInfo levelInfo = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(scene)).GetComponent<LevelInfo>();
             if (build != null)
             {
                 build(levelInfo);
