@@ -9,11 +9,6 @@ public class DeltaDNAInit : MonoBehaviour
 {
     #region Methods
 
-    private void Awake()
-    {
-        DontDestroyOnLoad(gameObject);
-    }
-
     /// <summary>
     /// Static, so it can run without an instance.
     /// </summary>

@@ -52,6 +52,7 @@ public class Magnet : Powerup, IPoolable {
             // the magnet alive.
             if (coinTargets.Count == 0 && shouldReturnToPool) {
                 DisablePowerup();
+                return;
             }
             // This will trigger a blink; once we blink, we know we're going to get destroyed
             if ((Time.time - birthTime > magnetLifetime - FlashingTime)) {

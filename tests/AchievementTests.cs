@@ -137,13 +137,13 @@ public class AchievementTests
             success.SendMessage("ChangeStage", Enum.Parse(typeof(SuccessMenuController).GetNestedType("eAnimationStage", System.Reflection.BindingFlags.NonPublic), "Complete"));
             EngineHost.RunFrame();
             success.OnContinue();
-            EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel());
+            Assert.True(EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel()));
             if (shown != null)
             {
                 Assert.Equal("FinalScreen", active());
                 Assert.Equal(new[] { finalScreen.transform, finalScreen.transform.Find(shown) }, finalScreen.GetComponentsInChildren<Transform>());
                 finalScreen.OnContinue();
-                EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel());
+                Assert.True(EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel()));
             }
             Assert.Equal("LevelSelect", active());
         }

@@ -58,7 +58,7 @@ public class CheatTests
             float y = pawn.transform.position.y;
             EngineHost.RunFrames(10);
             Assert.Equal(hold > 0f, pawn.transform.position.y > y + 0.1f);
-            EngineHost.RunUntil(() => movement.IsGrounded, 300);
+            Assert.True(EngineHost.RunUntil(() => movement.IsGrounded, 300));
         }
         Harness.AssertNoFaults();
     }

@@ -83,7 +83,7 @@ public class EndOfLevelTests
         Win(gameMode);
         GameManager.ActiveGameMode.EndGame();
         LevelManager.Instance.LoadLevel(eScene.Prehistory01);
-        EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel(), 3000);
+        Assert.True(EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel(), 3000));
         gameMode = GameManager.ActiveGameMode;
         gameMode.SendMessage("SetGameInProgress");
         gameMode.LevelScoring.CollectedCoinCount = 5;
@@ -162,7 +162,7 @@ public class EndOfLevelTests
     public void TheFailureScreenWaitsForItsEntranceThenLeaves(eGameDatabaseLevels level, string button, string scene, string startupState)
     {
         GameMode gameMode = PlayShortLevel(level);
-        EngineHost.RunUntil(() => gameMode.GameState.StateMachine.CurrentState == eGameState.EndAnimation, 300);
+        Assert.True(EngineHost.RunUntil(() => gameMode.GameState.StateMachine.CurrentState == eGameState.EndAnimation, 300));
         gameMode.SendMessage("GoToWaitingToPostGame");
         EngineHost.RunFrame();
         FailureMenuController screen = UnityEngine.Object.FindObjectOfType<FailureMenuController>();

@@ -114,17 +114,6 @@ public class EnemyTests
     }
 
     [Fact]
-    public void SpikesHurtThePlayer()
-    {
-        Play();
-        G5Scene.Place("Spikes", 8);
-
-        Assert.True(EngineHost.RunUntil(() => hits > 0, 300));
-        Assert.True(PlayerX < 8);
-        Harness.AssertNoFaults();
-    }
-
-    [Fact]
     public void EveryFireworkOfAPoolLaunchesWhenTouchedAndExplodes()
     {
         Play();

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// Plays a level as the engine would: the level's scenes hold the test level (tests/Resources/Scenes/Level.json:
@@ -52,7 +53,7 @@ public static class LevelHarness
         GameManager.SelectedLevel = level;
         GameManager.SelectedCharacter = character;
         LevelManager.Instance.LoadLevel(entry.PrimaryScene);
-        EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel(), 3000);
+        Assert.True(EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel(), 3000));
         return GameManager.ActiveGameMode;
     }
 

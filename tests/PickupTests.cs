@@ -36,7 +36,7 @@ public class PickupTests
     {
         G5Scene.Play();
         GameObject notChosen = G5Scene.Place("SuperShoesPickup", 6);
-        EngineHost.RunUntil(() => LevelHarness.Player.Pawn.transform.position.x > 8);
+        Assert.True(EngineHost.RunUntil(() => LevelHarness.Player.Pawn.transform.position.x > 8));
 
         Assert.False(notChosen.GetComponent<BoxCollider2D>().enabled);
         Assert.Empty(LevelHarness.Player.ActivePowerups);
@@ -44,7 +44,7 @@ public class PickupTests
         GameManager.GetMainPlayer().Powerups.Add("powerup_supershoes", true);
         GameObject first = G5Scene.Place("SuperShoesPickup", 12);
         GameObject second = G5Scene.Place("SuperShoesPickup", 14);
-        EngineHost.RunUntil(() => LevelHarness.Player.Pawn.transform.position.x > 16);
+        Assert.True(EngineHost.RunUntil(() => LevelHarness.Player.Pawn.transform.position.x > 16));
 
         Assert.True(first == null);
         Assert.True(second != null && second.activeSelf);
@@ -84,6 +84,25 @@ public class PickupTests
     }
 
     [Fact]
+    public void AMagnetPickedUpAgainAfterTheFirstEndedRunsItsFullLifetime()
+    {
+        GameMode mode = G5Scene.Play("powerup_magnet");
+        Magnet magnet = PickUp<Magnet>("MagnetPickup", 6);
+        EngineHost.RunSeconds(8.1f);
+        AssertEnded(magnet, eGameDatabasePowerups.powerup_magnet);
+
+        float x = LevelHarness.Player.Pawn.transform.position.x;
+        Assert.Same(magnet, PickUp<Magnet>("MagnetPickup", x + 4));
+        FactoryDatabase.Instance.RequestObjectFromFactory(eFactoryObjects.CoinPickup, true).transform.position = new Vector3(x + 10, 3, 0);
+        EngineHost.RunSeconds(2);
+
+        Assert.Equal(1, mode.LevelScoring.CollectedCoinCount);
+        Assert.True(magnet.gameObject.activeSelf);
+        Assert.Contains(eGameDatabasePowerups.powerup_magnet, LevelHarness.Player.ActivePowerups);
+        Harness.AssertNoFaults();
+    }
+
+    [Fact]
     public void SpiderFumesSlowTimeAndTheMixerUntilTheyWearOff()
     {
         G5Scene.Play("powerup_fumes");
@@ -94,7 +113,7 @@ public class PickupTests
         Assert.Equal(0.5f, Time.timeScale);
         Assert.Equal("SlowedDown", mixer.ActiveSnapshot.name);
 
-        EngineHost.RunUntil(() => !fumes.gameObject.activeSelf, 600);
+        Assert.True(EngineHost.RunUntil(() => !fumes.gameObject.activeSelf, 600));
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("Default", mixer.ActiveSnapshot.name);
         AssertEnded(fumes, eGameDatabasePowerups.powerup_fumes);
@@ -111,7 +130,7 @@ public class PickupTests
         G5Scene.Place("Spikes", 12).transform.position = new Vector3(12, 1.9f, 0);
         G5Scene.Place("Attacker", 20);
 
-        EngineHost.RunUntil(() => LevelHarness.Player.Pawn.transform.position.x > 24);
+        Assert.True(EngineHost.RunUntil(() => LevelHarness.Player.Pawn.transform.position.x > 24));
         Assert.Equal(0, hits);
         Assert.True(Object.FindObjectsOfType<CharacterPawn>().Single(p => p.IsEnemy).IsDead);
 

@@ -139,8 +139,8 @@ public class SelectScreenTests
         Assert.Equal(world_prehistory, GameManager.SelectedWorld);
         Assert.Equal(State.LEVEL, common.LevelSelectionState.CurrentState);
         EngineHost.RunFrame();
-        Logged("TrackState Menu Screen {viahenrydangerwarp.pageName=Level Selection Menu");
-        Logged("TrackState Menu Screen {alsalin.pageName=World Selection Menu");
+        Logged("TrackState Menu Screen", "pageName=Level Selection Menu");
+        Logged("TrackState Menu Screen", "pageName=World Selection Menu");
         NoExceptions();
     }
 

@@ -111,9 +111,9 @@ public class SoundTests
         AudioSource songSource = Source(eSoundGroup.Music, song);
 
         LevelManager.Instance.LoadLevel(eScene.MainMenu);
-        EngineHost.RunUntil(() => !songSource.isPlaying);
+        Assert.True(EngineHost.RunUntil(() => !songSource.isPlaying));
         Assert.True(Group(eSoundGroup.Music).Volume < 0f);
-        EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel());
+        Assert.True(EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel()));
 
         Assert.Equal(0f, Group(eSoundGroup.Music).Volume);
         Assert.Equal(-10f, Group(eSoundGroup.Master).Volume);
