@@ -19,14 +19,14 @@ public class UnlockConditionGameDatabaseEntry
     [StringAsEnumConditionalHide(typeof(eGameDatabaseLevels), "databaseEntry", (int)eGameDatabaseEntries.Characters, new int[]{(int)eGameDatabaseEntries.Levels}, true)]
     private string levelCondition;
     [SerializeField]
-    [StringAsEnumConditionalHide(typeof(eGameDatabaseCharacters), "databaseEntry", (int)eGameDatabaseEntries.Characters, new int[]{(int)eGameDatabaseEntries.Worlds}, true)]
+    [StringAsEnumConditionalHide(typeof(eGameDatabaseCharacters), "databaseEntry", (int)eGameDatabaseEntries.Characters, new int[]{(int)eGameDatabaseEntries.Characters}, true)]
     private string characterCondition;
     /// <summary>
     /// Shown for world flags and world-emblem unlocks, but world-specific emblem unlocks use the
     /// selected world instead.
     /// </summary>
     [SerializeField]
-    [StringAsEnumConditionalHide(typeof(eGameDatabaseWorlds), "databaseEntry", (int)eGameDatabaseEntries.Characters, new int[]{(int)eGameDatabaseEntries.Characters}, true)]
+    [StringAsEnumConditionalHide(typeof(eGameDatabaseWorlds), "databaseEntry", (int)eGameDatabaseEntries.Characters, new int[]{(int)eGameDatabaseEntries.Worlds}, true)]
     [StringAsEnumConditionalHide(typeof(eGameDatabaseWorlds), "unlockType", (int)eUnlockType.UnlockByDefault, new int[]{ (int)eUnlockType.UnlockByWorldEmblem }, true)]
     private string worldCondition;
     [SerializeField]

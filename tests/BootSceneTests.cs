@@ -50,6 +50,21 @@ public class BootSceneTests
         Harness.AssertNoFaults();
     }
 
+    [Fact]
+    public void TheDownloaderShowsItsTextInTheSystemLanguage()
+    {
+        Harness.Boot();
+        EngineHost.SetSystemLanguage(SystemLanguage.Spanish);
+        Harness.SceneFromPrefab(eScene.Downloader, "G1/Downloader");
+        SceneManager.LoadScene((int)eScene.Downloader);
+        EngineHost.RunFrame();
+
+        DownloadObbExample loader = Object.FindObjectOfType<DownloadObbExample>();
+        // Spanish west of UTC-1 takes the regional variant.
+        Assert.Contains(Harness.Get<Text>(loader, "downloaderButtonText").text, new[] { "Descargar", "Bajar" });
+        Harness.AssertNoFaults();
+    }
+
     [Theory]
     [InlineData(eScene.MainMenu, false)]
     [InlineData(eScene.LevelSelect, true)]

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using CreativeSpore.SuperTilemapEditor;
+using UnityEngine;
 using Xunit;
 
 /// <summary>J27: the editor helpers that run as code.</summary>
@@ -12,6 +14,23 @@ public class EditorHelperTests
     public void GenerateEnumWritesTheDeclaration()
     {
         Assert.Equal("public enum eColors { Red, Green }", EnumGenerator.GenerateEnum("eColors", new[] { "Red", "Green" }));
+    }
+
+    [Fact]
+    public void TheTwoByTwoBrushTurnsInnerCornersWhereItsTilesetJoins()
+    {
+        // A 2x2 block of tileset 1 at x 0-1 and a lone tile at x 3 above a tile of tileset 2.
+        const uint one = 1 << Tile.TilesetOfs, two = 2 << Tile.TilesetOfs, empty = Tile.EmptyTileData;
+        Tilemap tilemap = new GameObject("Tilemap").AddComponent<Tilemap>();
+        Harness.Set(tilemap, "m_maxGridX", 3);
+        Harness.Set(tilemap, "m_maxGridY", 1);
+        Harness.Set(tilemap, "m_tileData", new[] { one, one, empty, two, one, one, empty, one });
+        var brush = (A2X2Brush)ScriptableObject.CreateInstance(typeof(A2X2Brush));
+        brush.TileIds = new uint[] { 10, 11, 12, 13 };
+
+        Assert.Equal(new uint[] { 10, 11, 12, 10 }, brush.GetSubtiles(tilemap, 0, 0, one));
+        Assert.Equal(new uint[] { 13, 11, 12, 13 }, brush.GetSubtiles(tilemap, 1, 1, one));
+        Assert.Equal(new uint[] { 10, 11, 12, 13 }, brush.GetSubtiles(tilemap, 3, 1, one));
     }
 
     [Fact]
@@ -54,6 +73,8 @@ public class EditorHelperTests
         Assert.Equal(new[] { "emblemAmount", "worldCondition" }, Shown(unlock, "unlockType", (int)eUnlockType.UnlockByWorldEmblem));
         Assert.Equal(new[] { "emblemAmount" }, Shown(unlock, "unlockType", (int)eUnlockType.WorldSpecificUnlockByEmblem));
         Assert.Equal(new[] { "levelCondition" }, Shown(unlock, "databaseEntry", (int)eGameDatabaseEntries.Levels));
+        Assert.Equal(new[] { "characterCondition" }, Shown(unlock, "databaseEntry", (int)eGameDatabaseEntries.Characters));
+        Assert.Equal(new[] { "worldCondition" }, Shown(unlock, "databaseEntry", (int)eGameDatabaseEntries.Worlds));
         Assert.Equal(new[] { "skinType" }, Shown(typeof(UpgradeGameDatabaseEntry), "skinSetting", (int)eSkinType.Skinned));
     }
 }

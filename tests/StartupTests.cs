@@ -58,6 +58,11 @@ public class StartupTests
         PlayerProfileManager.ClearAllProfiles();
         Assert.Equal(0, JsonConvert.DeserializeObject<SaveData>(PlayerPrefs.GetString("profile0")).CoinsCollected);
         Assert.Equal(string.Empty, PlayerPrefs.GetString("PROFILES"));
+
+        // The emptied list is not saved by the game; quitting writes it.
+        Application.Quit();
+        EngineHost.PersistentDataPath = EngineHost.PersistentDataPath;
+        Assert.Equal(string.Empty, PlayerPrefs.GetString("PROFILES"));
     }
 
     [Fact]

@@ -6,7 +6,6 @@ namespace CreativeSpore.SuperTilemapEditor
 {
     /// <summary>
     /// A brush asset: the tile data it paints and, for auto-tiling brushes, the sub-tiles of a cell.
-    /// This stand-in keeps no tile grid, so no neighbour auto-tiles.
     /// </summary>
     public class TilesetBrush : ScriptableObject
     {
@@ -28,10 +27,11 @@ namespace CreativeSpore.SuperTilemapEditor
             return null;
         }
 
-        /// <summary>Whether the cell at (gridX, gridY) joins with tiles of that tileset; always false here.</summary>
+        /// <summary>Whether the cell at (gridX, gridY) holds a tile of that tileset; false for an empty cell.</summary>
         public virtual bool AutotileWith(Tilemap tilemap, int tilesetIndex, int gridX, int gridY)
         {
-            return false;
+            uint tileData = tilemap.GetTileData(gridX, gridY);
+            return tileData != Tile.EmptyTileData && (int)((tileData & Tile.TilesetMask) >> Tile.TilesetOfs) == tilesetIndex;
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the engine's application facts (UnityEngine.Application): plain values from the settings.
 namespace UnityEngine
 {
-    /// <summary>Application facts: version from the settings, always focused, no network unless the host sets it; Quit is logged.</summary>
+    /// <summary>Application facts: version from the settings, always focused, no network and English unless the host sets them; Quit saves the PlayerPrefs and is logged.</summary>
     public static class Application
     {
         public static string version => ProjectSettings.Version;
@@ -13,8 +13,14 @@ namespace UnityEngine
         /// <summary>NotReachable unless the host says otherwise (EngineHost.SetInternetReachability).</summary>
         public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.NotReachable;
 
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        /// <summary>English unless the host says otherwise (EngineHost.SetSystemLanguage).</summary>
+        public static SystemLanguage systemLanguage { get; internal set; } = SystemLanguage.English;
 
-        public static void Quit() => Debug.Log("Application.Quit");
+        /// <summary>Writes the PlayerPrefs, as the engine does when the application quits.</summary>
+        public static void Quit()
+        {
+            PlayerPrefs.Save();
+            Debug.Log("Application.Quit");
+        }
     }
 }

@@ -64,6 +64,7 @@ namespace UnityEngine
             Input.Reset();
             Application.isFocused = true;
             Application.internetReachability = NetworkReachability.NotReachable;
+            Application.systemLanguage = SystemLanguage.English;
             Resources.ClearCache();
             ProjectSettings.Reload();
             Physics2D.ResetState();
@@ -167,6 +168,9 @@ namespace UnityEngine
 
         /// <summary>Sets what Application.internetReachability reports (NotReachable after Reset).</summary>
         public static void SetInternetReachability(NetworkReachability reachability) => Application.internetReachability = reachability;
+
+        /// <summary>Sets what Application.systemLanguage reports (English after Reset).</summary>
+        public static void SetSystemLanguage(SystemLanguage language) => Application.systemLanguage = language;
 
         internal static void RaiseLog(LogType type, string message) => LogMessage?.Invoke(type, message);
     }
