@@ -66,7 +66,7 @@ public class PickupTests
     }
 
     [Fact]
-    public void AMagnetPullsCoinsInUntilItsLifetimeEnds()
+    public void AMagnetPullsCoinsInUntilItsLifetimeEndsAndAgainWhenPickedUpAgain()
     {
         GameMode mode = G5Scene.Play("powerup_magnet");
         Magnet magnet = PickUp<Magnet>("MagnetPickup", 6);
@@ -80,23 +80,14 @@ public class PickupTests
 
         EngineHost.RunSeconds(7);
         AssertEnded(magnet, eGameDatabasePowerups.powerup_magnet);
-        Harness.AssertNoFaults();
-    }
 
-    [Fact]
-    public void AMagnetPickedUpAgainAfterTheFirstEndedRunsItsFullLifetime()
-    {
-        GameMode mode = G5Scene.Play("powerup_magnet");
-        Magnet magnet = PickUp<Magnet>("MagnetPickup", 6);
-        EngineHost.RunSeconds(8.1f);
-        AssertEnded(magnet, eGameDatabasePowerups.powerup_magnet);
-
-        float x = LevelHarness.Player.Pawn.transform.position.x;
-        Assert.Same(magnet, PickUp<Magnet>("MagnetPickup", x + 4));
-        FactoryDatabase.Instance.RequestObjectFromFactory(eFactoryObjects.CoinPickup, true).transform.position = new Vector3(x + 10, 3, 0);
+        // The pooled magnet, picked up again, runs its full lifetime too.
+        float playerX = LevelHarness.Player.Pawn.transform.position.x;
+        Assert.Same(magnet, PickUp<Magnet>("MagnetPickup", playerX + 4));
+        FactoryDatabase.Instance.RequestObjectFromFactory(eFactoryObjects.CoinPickup, true).transform.position = new Vector3(playerX + 10, 3, 0);
         EngineHost.RunSeconds(2);
 
-        Assert.Equal(1, mode.LevelScoring.CollectedCoinCount);
+        Assert.Equal(4, mode.LevelScoring.CollectedCoinCount);
         Assert.True(magnet.gameObject.activeSelf);
         Assert.Contains(eGameDatabasePowerups.powerup_magnet, LevelHarness.Player.ActivePowerups);
         Harness.AssertNoFaults();
