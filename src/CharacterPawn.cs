@@ -245,7 +245,7 @@ public class CharacterPawn : Pawn, IDamageable, IDestructible
     /// <summary>The direction of attack, which is defined by the attack angle of this pawn.</summary>
     public Vector2 AttackDirection
     {
-        get { return (new Vector2(Mathf.Cos(attackAngle * Mathf.Deg2Rad), Mathf.Sin(attackAngle * Mathf.Deg2Rad))); }
+        get { return (new Vector2(Mathf.Cos(AttackAngle * Mathf.Deg2Rad), Mathf.Sin(AttackAngle * Mathf.Deg2Rad))); }
     }
 
     /// <summary>The strength of attack of this pawn.</summary>

@@ -114,6 +114,12 @@ public class ContactInput : MonoBehaviour,
         if (HasFlag(state, eContactStates.Tap))
         {
             this.InvokeOnContactTap(contact);
+
+            // A tap found while the contact is still down comes from the hold branch.
+            if (contact.Phase != TouchPhase.Ended)
+            {
+                this.InvokeOnContactHold(contact);
+            }
         }
 
         if (HasFlag(state, eContactStates.Swipe))
@@ -128,8 +134,9 @@ public class ContactInput : MonoBehaviour,
     }
 
     /// <summary>
-    /// Order matters. A swipe is checked before release, so a swipe and an up can't come from the
-    /// same pass. MovementState makes swipe and hold each fire at most once per contact.
+    /// Order matters. A swipe is checked before release, so a swipe first seen on release comes
+    /// with the up but without a tap. MovementState makes swipe and hold each fire at most once
+    /// per contact.
     /// </summary>
     protected eContactStates DetermineState(Contact contact)
     {
@@ -148,7 +155,7 @@ public class ContactInput : MonoBehaviour,
             state |= eContactStates.Swipe;
         }
         // Up
-        else if (contact.Phase == TouchPhase.Ended)
+        if (contact.Phase == TouchPhase.Ended)
         {
             // Tap
             if (contact.Lifetime < config.TapTime && contact.MovementState != eMoveState.Swiped)
@@ -218,7 +225,7 @@ public class ContactInput : MonoBehaviour,
     }
 
     /// <summary>
-    /// Nothing in DispatchEvent calls this, so OnContactHold handlers never fire from this class.
+    /// Called by DispatchEvent once per contact held past the tap time, right after its tap.
     /// </summary>
     void InvokeOnContactHold(Contact contact)
     {

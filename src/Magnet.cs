@@ -146,6 +146,8 @@ public class Magnet : Powerup, IPoolable {
     public virtual void Reset() {
         // Reset things so we don't inherit state from the previous user.
         shouldReturnToPool = false;
+        // A magnet pooled mid-slide would start its next use squashed.
+        interpolation = 0f;
     }
     #endregion
 }

@@ -54,13 +54,16 @@ public class ParallaxGroup : MonoBehaviour
 
         if(useRendererBounds)
         {
+            // The union starts at the first sprite, since the disabled collider's bounds is an empty
+            // box at the origin.
             for(int i = 0; i < sprites.Count; i++)
             {
-                // Each pass overwrites the size with the current sprite's, so only the last sprite
-                // sets the width and height. The encapsulation only moves the center.
-                bounds.Encapsulate(sprites[i].bounds);
-                bounds.size = new Vector2(sprites[i].bounds.size.x * (1f / localScale.x), sprites[i].bounds.size.y * (1f / localScale.y));
+                if(i == 0)
+                    bounds = sprites[i].bounds;
+                else
+                    bounds.Encapsulate(sprites[i].bounds);
             }
+            bounds.size = new Vector2(bounds.size.x * (1f / localScale.x), bounds.size.y * (1f / localScale.y));
         }
         else
         {

@@ -346,12 +346,6 @@ public class PlayerController : PawnController
 	protected override void Start () {
         base.Start();
         
-        InputGroup gameplayInput = input.GetInputGroup(eInputGroupType.Gameplay);
-        gameplayInput.OnSwipe += OnSwipe;
-        gameplayInput.OnContactTap += OnContactTap;
-        gameplayInput.OnContactDown += OnContactDown;
-        gameplayInput.OnContactUp += OnContactUp;
-
         if (IsUpgradeUnlocked(eGameDatabaseUpgrades.upgrade_armor.ToString()))
         {
             GameObject chargingShieldIconObject = FactoryDatabase.Instance.RequestObjectFromFactory(upgradeData.ChargingShieldIconType, true);
@@ -366,6 +360,12 @@ public class PlayerController : PawnController
     {
         base.OnEnable();
         PlayerCamera.OnPostCameraUpdate += FollowCameraUpdate;
+        // Added here rather than in Start, so they come back after OnDisable removes them.
+        InputGroup gameplayInput = input.GetInputGroup(eInputGroupType.Gameplay);
+        gameplayInput.OnSwipe += OnSwipe;
+        gameplayInput.OnContactTap += OnContactTap;
+        gameplayInput.OnContactDown += OnContactDown;
+        gameplayInput.OnContactUp += OnContactUp;
     }
     
     protected override void OnDisable()
@@ -1140,23 +1140,13 @@ public class PlayerController : PawnController
 
     private void OnContactDown(Contact contact)
     {
-        if (isInputLocked)
-        {
-            return;
-        }
-
-        // contactCount tracks how many touches are held. Input locking skips both the increment
-        // and the decrement, so a lock between down and up leaves the count uneven.
+        // contactCount tracks how many touches are held. It is counted while input is locked too,
+        // so a lock between down and up cannot leave the count uneven.
         contactCount++;
     }
 
     private void OnContactUp(Contact contact)
     {
-        if (isInputLocked)
-        {
-            return;
-        }
-
         contactCount--;
     }
 

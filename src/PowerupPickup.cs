@@ -9,6 +9,7 @@ public abstract class PowerupPickup : Pickup
 {
     [SerializeField]
     Material grayscaleMaterial;
+    Material defaultMaterial;
 
     [SerializeField]
     BoxCollider2D pickupCollider;
@@ -55,6 +56,7 @@ public abstract class PowerupPickup : Pickup
     {
         base.Awake();
         colliderFitToGround = false;
+        defaultMaterial = spriteRenderer.material;
     }
 
     protected override void Update()
@@ -71,9 +73,11 @@ public abstract class PowerupPickup : Pickup
 
     public virtual void Activate()
     {
-        // Re-enables collection and forces a refit, because the pickup may have been moved since
-        // its last fit.
+        // Re-enables collection, undoes the gray look of Deactivate and forces a refit, because
+        // the pickup may have been moved since its last fit.
         pickupCollider.enabled = true;
+        spriteRenderer.material = defaultMaterial;
+        sparkleRenderer.enabled = true;
         colliderFitToGround = false;
 
         if (onPowerupSpawnEvent != null)

@@ -81,10 +81,9 @@ public class SimpleProjectile : MonoBehaviour, IPoolable
                 Vector2 projectileDirection = (other.transform.position - transform.position);
                 projectileDirection.Normalize();
 
-                // Damage is fixed at 1000 regardless of the damage field.
                 DamageData data = new DamageData()
                 {
-                    Damage = 1000.0f,
+                    Damage = damage,
                     Direction = projectileDirection,
                     DamageType = eDamageType.Projectile,
                     Velocity = Vector2.zero,

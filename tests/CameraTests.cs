@@ -62,4 +62,26 @@ public class CameraTests
         Assert.True(player.Pawn.IsGrounded);
         Harness.AssertNoFaults();
     }
+
+    [Fact]
+    public void AGroupSizedByItsSpritesSpansThemAll()
+    {
+        Harness.Reset();
+        GameObject group = new GameObject("Group");
+        group.SetActive(false);
+        ParallaxGroup parallaxGroup = group.AddComponent<ParallaxGroup>();
+        Harness.Set(parallaxGroup, "boxCollider", group.GetComponent<BoxCollider2D>());
+        Harness.Set(parallaxGroup, "useRendererBounds", true);
+        for (int i = 0; i < 2; i++)
+        {
+            SpriteRenderer sprite = new GameObject("Sprite").AddComponent<SpriteRenderer>();
+            sprite.transform.position = new Vector3(102 + 4 * i, 1, 0);
+            Harness.Set(sprite, "m_Size", new Vector2(4, 2));
+            parallaxGroup.Sprites.Add(sprite);
+        }
+
+        group.SetActive(true);
+        Assert.Equal(new Vector2(8, 2), parallaxGroup.OriginalSize);
+        Assert.Equal(8f, parallaxGroup.GetBounds().size.x);
+    }
 }

@@ -199,4 +199,53 @@ public class ControlsTests
         Assert.False(player.Pawn.Invincible);
         Harness.AssertNoFaults();
     }
+
+    [Fact]
+    public void ASwipeFirstSeenOnReleaseAlsoEndsTheTouch()
+    {
+        PlayerController player = G4.Play(null);
+        EngineHost.RunSeconds(1.0f);
+        ContactInput input = player.GetComponent<ContactInput>();
+        ((IPointerDownHandler)input).OnPointerDown(new PointerEventData { position = new Vector2(960, 540) });
+        EngineHost.RunFrame();
+        ((IPointerUpHandler)input).OnPointerUp(new PointerEventData { position = new Vector2(960, 340), delta = new Vector2(0, -200) });
+
+        EngineHost.RunSeconds(0.1f);
+        Assert.Equal(eState.Sliding, G4.State(player));
+        Assert.False(player.ContactHeld);
+        Harness.AssertNoFaults();
+    }
+
+    [Fact]
+    public void AFingerHeldStillJumpsAndIsReportedAsAHold()
+    {
+        PlayerController player = G4.Play(null);
+        EngineHost.RunSeconds(0.5f);
+        ContactInput input = player.GetComponent<ContactInput>();
+        int holds = 0;
+        input.GetInputGroup(eInputGroupType.Gameplay).OnContactHold += contact => holds++;
+
+        ((IPointerDownHandler)input).OnPointerDown(new PointerEventData { position = new Vector2(960, 540) });
+        EngineHost.RunSeconds(0.2f);
+        Assert.Equal(1, holds);
+        Assert.True(player.ContactHeld);
+        Assert.Equal(eState.Jumping, G4.State(player));
+        ((IPointerUpHandler)input).OnPointerUp(new PointerEventData { position = new Vector2(960, 540) });
+        Assert.False(player.ContactHeld);
+        Harness.AssertNoFaults();
+    }
+
+    [Fact]
+    public void TapsStillJumpAfterTheControllerIsDisabledAndEnabledAgain()
+    {
+        PlayerController player = G4.Play(null);
+        EngineHost.RunSeconds(0.5f);
+        player.enabled = false;
+        player.enabled = true;
+
+        G4.Tap(player);
+        EngineHost.RunSeconds(0.2f);
+        Assert.Equal(eState.Jumping, G4.State(player));
+        Harness.AssertNoFaults();
+    }
 }

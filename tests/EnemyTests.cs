@@ -72,6 +72,9 @@ public class EnemyTests
 
         Assert.True(EngineHost.RunUntil(() => hits > 0, 600));
         Assert.True(PlayerX < 22.5f);
+        // The bullet's own damage (10 of the player's 100), not a kill.
+        Assert.False(LevelHarness.Player.Pawn.IsDead);
+        Assert.Equal(90f, Harness.Get<float>(LevelHarness.Player.Pawn, "currentHealth"));
         EngineHost.RunFrame();
         Assert.Empty(Object.FindObjectsOfType<SimpleProjectile>());
         Harness.AssertNoFaults();

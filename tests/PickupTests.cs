@@ -94,6 +94,42 @@ public class PickupTests
     }
 
     [Fact]
+    public void AMagnetThatEndsDuringASlideIsFullSizeWhenPickedUpAgain()
+    {
+        G5Scene.Play("powerup_magnet");
+        Magnet magnet = PickUp<Magnet>("MagnetPickup", 6);
+        Vector3 scale = magnet.transform.localScale;
+        EngineHost.RunSeconds(7.6f);
+        G5Scene.Swipe(new Vector2(0, -200));
+        Assert.True(EngineHost.RunUntil(() => !magnet.gameObject.activeSelf, 60));
+        Assert.True(LevelHarness.Player.Pawn.IsSliding);
+
+        Assert.True(EngineHost.RunUntil(() => !LevelHarness.Player.Pawn.IsSliding, 120));
+        Assert.Same(magnet, PickUp<Magnet>("MagnetPickup", LevelHarness.Player.Pawn.transform.position.x + 4));
+        EngineHost.RunFrame();
+        Assert.Equal(scale, magnet.transform.localScale);
+        Harness.AssertNoFaults();
+    }
+
+    [Fact]
+    public void ABoostPickupGreyedOutLooksCollectableWhenActivatedAgain()
+    {
+        G5Scene.Play();
+        GameObject pickup = G5Scene.Place("SuperShoesPickup", 30);
+        SpriteRenderer sprite = pickup.GetComponent<SpriteRenderer>(), sparkle = pickup.transform.Find("Sparkle").GetComponent<SpriteRenderer>();
+        Material grey = Harness.Get<Material>(pickup.GetComponent<SuperShoesPickup>(), "grayscaleMaterial");
+        Assert.Same(grey, sprite.material);
+        Assert.False(sparkle.enabled);
+
+        GameManager.GetMainPlayer().Powerups.Add("powerup_supershoes", true);
+        pickup.SetActive(false);
+        pickup.SetActive(true);
+        Assert.NotSame(grey, sprite.material);
+        Assert.True(sparkle.enabled);
+        Harness.AssertNoFaults();
+    }
+
+    [Fact]
     public void SpiderFumesSlowTimeAndTheMixerUntilTheyWearOff()
     {
         G5Scene.Play("powerup_fumes");
