@@ -86,13 +86,18 @@ public class AchievementDisplayController : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds one entry per achievement in database order and ends hidden. A second call adds the
-    /// same achievements to the dictionary again, which throws.
+    /// Builds one entry per achievement in database order and ends hidden. A second call destroys
+    /// the entries of the first and builds them again.
     /// </summary>
     public void Initialize()
     {
-        //zero out the contents height before adding achievements in case we are reinitializing
+        //zero out the contents height and remove old entries before adding achievements in case we are reinitializing
         contentTransform.sizeDelta = new Vector2(contentTransform.sizeDelta.x, 0);
+        foreach (AchievementEntryController entry in achievementDictionary.Values)
+        {
+            Destroy(entry.gameObject);
+        }
+        achievementDictionary.Clear();
 
         // Add an achievement item for each achievement with a name and something filling the bar
         for (int i = 0; i < GameDatabase.Instance.Achievements.Count; i++)

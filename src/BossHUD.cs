@@ -79,8 +79,9 @@ public class BossHUD : MonoBehaviour
 
     private void OnEnable()
     {
-        // Both bars start empty and hidden until the battle begins. Health is seeded so the first
-        // frame does not count as a change.
+        // Both bars start empty and hidden until the battle begins, when the intro plays again.
+        // Health is seeded so the first frame does not count as a change.
+        introPlayed = false;
         healthBar.normalizedValue = 0;
         oldHealthSlide.normalizedValue = 0.0f;
         healthBar.gameObject.SetActive(false);

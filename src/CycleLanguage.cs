@@ -11,7 +11,8 @@ public class CycleLanguage : MonoBehaviour
 	private Text buttonText;
 
 	/// <summary>
-	/// Starts at 0 whatever language is active, so the first Cycle selects index 1.
+	/// Index of the selected language; each Cycle starts from the active language, so it selects the
+	/// one after it.
 	/// </summary>
 	private int currentLanguage;
 
@@ -25,7 +26,7 @@ public class CycleLanguage : MonoBehaviour
 		List<string> languages = LocalizationManager.GetAllLanguages(true);
 	
 		// Wraps back to 0 after the last language. An empty list would divide by zero.
-		currentLanguage = (currentLanguage + 1) % languages.Count;
+		currentLanguage = (languages.IndexOf(LocalizationManager.CurrentLanguage) + 1) % languages.Count;
 	
 		buttonText.text = languages[currentLanguage];
 		LocalizationManager.CurrentLanguage = languages[currentLanguage];

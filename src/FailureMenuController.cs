@@ -15,6 +15,7 @@ public class FailureMenuController : MonoBehaviour
     [SerializeField]
     private AnimationClip entranceClip;
 
+    [SerializeField]
     private eScene sceneToTransitionTo;
     private bool animationPlaying = false;
 

@@ -118,9 +118,9 @@ public sealed class LevelSelectController : SlideableUIController
 
         SaveData data = GameManager.GetMainPlayer().GetPlayerProfile().GetData();
 
-        // Indexes world levels by button index, so the world must have at least as many levels as
-        // there are level buttons or this throws.
-        for (int index = 0; index < levelButtonData.Length; index++)
+        // Indexes world levels by button index; buttons beyond the world's level count are hidden
+        // and skipped.
+        for (int index = 0; index < levelButtonData.Length && index < GameDatabase.Instance.GetWorld(GameManager.SelectedWorld).Levels.Length; index++)
         {
             LevelGameDatabaseEntry level = GameDatabase.Instance.GetWorld(GameManager.SelectedWorld).Levels[index];
             bool viewUnlock = data.UnviewedDatabaseEntryUnlocks.Contains(level.ID);

@@ -94,15 +94,16 @@ public class PlayerHUD : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Escape))       
             PauseGame();        
 
-        // Read before the null check on GameState below, so a game mode without a GameState fails
-        // here rather than being skipped.
-        float timeLeft = GameManager.ActiveGameMode.GameState.Timer.TimeLeft;
+        // Read inside the null check on GameState below; a game mode without a GameState keeps
+        // this value, so no pulse runs.
+        float timeLeft = float.MaxValue;
 
         if (GameManager.ActiveGameMode != null)
         {
             coinText.text = GameManager.ActiveGameMode.LevelScoring.CollectedCoinCount.ToString();
             if (GameManager.ActiveGameMode.GameState != null)
             {
+                timeLeft = GameManager.ActiveGameMode.GameState.Timer.TimeLeft;
                 timerText.text = StringUtilities.ToTime(timeLeft);
                 if (GameManager.ActiveGameMode.GameState.StateMachine.CurrentState == eGameState.Paused)
                 {

@@ -26,6 +26,7 @@ public class PowerupIcon : MonoBehaviour, IPoolable {
     private Vector3 previousPosition = Vector3.zero;
     private Pool pool;
     private PlayerHeadFollower headFollower;
+    private Material materialCopy;
 
     /// <summary>
     /// Pool for deactivating the powerup icon after use.
@@ -84,9 +85,13 @@ public class PowerupIcon : MonoBehaviour, IPoolable {
         interpolationTime = 0f;
         pulse = false;
 
-        // Copies the material per icon so that changes to one icon's material do not affect the
-        // others.
-        icon.material = Instantiate(icon.material);
+        // Copies the material once per icon so that changes to one icon's material do not affect
+        // the others; a reused icon keeps its copy.
+        if (materialCopy == null)
+        {
+            materialCopy = Instantiate(icon.material);
+            icon.material = materialCopy;
+        }
         icon.color = new Color(icon.color.r, icon.color.g, icon.color.b, 1f);
         // A negative start delays the glide: for delay seconds, interpolation stays clamped at 0.
         interpolationTime = -delay;

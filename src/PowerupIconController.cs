@@ -38,9 +38,11 @@ public class PowerupIconController : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Clears the static even when a duplicate is destroyed, which can also drop the live
-        // instance.
-        PowerupIconController.instance = null;
+        // Clears the static only when the shared instance itself is destroyed, not a duplicate.
+        if (PowerupIconController.instance == this)
+        {
+            PowerupIconController.instance = null;
+        }
     }
 
     public void Add(Transform icon)

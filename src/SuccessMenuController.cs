@@ -64,7 +64,7 @@ public class SuccessMenuController : MonoBehaviour
     /// Stored as a string so it can be serialized as an enum name; the property parses it back and
     /// throws if the name no longer exists in the enum.
     /// </summary>
-    [StringAsEnum(typeof(eFactoryObjects))]
+    [SerializeField, StringAsEnum(typeof(eFactoryObjects))]
     private string explosionParticle = eFactoryObjects.FanfareExplosionEffect.ToString();
 
     [SerializeField]

@@ -150,4 +150,17 @@ public class AchievementTests
         Assert.True(Stored().HasViewedFinalBossSuccessScreen && Stored().HasViewedAllEmblemsSuccessScreen);
         Harness.AssertNoFaults();
     }
+
+    [Fact]
+    public void InitializingTheListAgainRebuildsItOnceAndHidesIt()
+    {
+        Harness.Boot();
+        AchievementDisplayController display = AchievementDisplayController.Instance;
+        display.ShowAchievements();
+        display.Initialize();
+        EngineHost.RunFrame();
+        Assert.Equal(GameDatabase.Instance.Achievements.Count, display.ContentTransform.childCount);
+        Assert.False(display.gameObject.activeSelf);
+        Harness.AssertNoFaults();
+    }
 }

@@ -75,6 +75,12 @@ public class BossTests
         Assert.True(EngineHost.RunUntil(() => boss.BattleHasBegun, 600));
         Assert.Equal("G6/IntroCM", LastClip(boss.GetComponent<SoundPlayer>()));
         Assert.True(EngineHost.RunUntil(() => LastClip(playerVO) == "G6/TauntCM", 10));
+        // The HUD turned off and on again after its intro shows the health bar again.
+        BossHUD hud = Object.FindObjectOfType<BossHUD>();
+        hud.gameObject.SetActive(false);
+        hud.gameObject.SetActive(true);
+        EngineHost.RunFrame();
+        Assert.True(hud.transform.Find("Health").gameObject.activeSelf);
 
         // Punches land only while the boss is crashed.
         G5Scene.Swipe(new Vector2(400, 0));

@@ -185,4 +185,14 @@ public class EndOfLevelTests
             Assert.Null(GameManager.ActiveGameMode);
         }
     }
+
+    [Fact]
+    public void TheFailureScreenChangesToTheSceneSetOnItsPrefab()
+    {
+        Harness.Boot();
+        FailureMenuController prefab = Harness.Instantiate<FailureMenuController>("Prefabs/FailureScreen");
+        Harness.Set(prefab, "sceneToTransitionTo", eScene.Store);
+        FailureMenuController screen = UnityEngine.Object.Instantiate(prefab.gameObject).GetComponent<FailureMenuController>();
+        Leave(screen.ChangeScene, "Store", null);
+    }
 }

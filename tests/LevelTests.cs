@@ -33,4 +33,16 @@ public class LevelTests
         Assert.Contains(Harness.Log, line => line.Contains("TrackState Level Start") && line.Contains("characterName=" + characterName));
         Harness.AssertNoFaults();
     }
+
+    [Fact]
+    public void TheHUDShowsCoinsForAGameModeWithoutAGameState()
+    {
+        GameMode gameMode = LevelHarness.Play(eGameDatabaseLevels.level_prehistory01, eGameDatabaseCharacters.character_kiddanger);
+        gameMode.enabled = false;
+        Harness.Set(gameMode, "gameState", null);
+        gameMode.LevelScoring.CollectedCoinCount = 5;
+        EngineHost.RunFrame();
+        Assert.Equal("5", Harness.Get<Text>(gameMode.MainHUD, "coinText").text);
+        Harness.AssertNoFaults();
+    }
 }

@@ -302,4 +302,18 @@ public class SelectScreenTests
         Data.DatabaseEntryUnlocks.Add("flag");
         Assert.False(entries[0].IsLocked(profile));
     }
+
+    [Fact]
+    public void AWorldWithFewerLevelsThanButtonsStillViewsAndSavesItsUnlocks()
+    {
+        Harness.Boot();
+        Emblems("level_prehistory01", 3);
+        Emblems("level_prehistory02", 3);
+        GameManager.SelectedWorld = world_tutorial;
+        LevelSelectController level = LevelSelect(State.WORLD).Panel<LevelSelectController>();
+        Event(level, "OnSlideInAnimationStart", "OnSlideInAnimationEnd");
+        Assert.True(Harness.Get<CharacterButtonData[]>(level, "characterButtonData")[1].animator.GetBool("viewUnlock"));
+        Assert.Contains(GameDatabase.Instance.GetCharacter(character_captainman).GetSaveID(), Saved().DatabaseEntryUnlocks);
+        NoExceptions();
+    }
 }
