@@ -445,9 +445,12 @@ public class GameAnimation : MonoBehaviour
             // Check to make sure we have set the animation to indicate an additive animation
             if (animProperties[animNumber].AdditiveAnimationType == eAnimations.Stop)
             {
-                // With no additive animation, track 1 is emptied at once. Track 1 is cleared
-                // whatever track this animation uses.
-                this.StopAnimation(1, 0);
+                // With no additive animation, track 1 is emptied at once, unless this animation
+                // itself plays there.
+                if (animProperties[animNumber].Track != 1)
+                {
+                    this.StopAnimation(1, 0);
+                }
             }
             else
             {
@@ -599,8 +602,10 @@ public class GameAnimation : MonoBehaviour
     /// </summary>
     public bool IsPlaying()
     {
-        // Only track 0 is checked, so additive tracks still running do not count.
-        return !skeletonAnimation.AnimationState.GetCurrent(0).IsComplete;
+        // Only track 0 is checked, so additive tracks still running do not count. A track 0 that
+        // has never played has no entry and counts as not playing.
+        TrackEntry current = skeletonAnimation.AnimationState.GetCurrent(0);
+        return current != null && !current.IsComplete;
     }
 
     #endregion

@@ -155,6 +155,11 @@ public class Skinner : MonoBehaviour
 	public void RemoveSkin( eSkinnerSkinType skin )
 	{
 		Skin removalSkin = FindSkin( skin );
+		if ( removalSkin == null )
+		{
+			return;
+		}
+
 		RemoveFromSkin( customSkin, removalSkin );
 	}
 
@@ -187,7 +192,7 @@ public class Skinner : MonoBehaviour
 	/// </summary>
 	private void RemoveFromSkin( Skin target, Skin removeTarget )
 	{
-		// removeTarget must not be null; FindSkin returns null for unknown types.
+		// removeTarget must not be null; RemoveSkin skips the null FindSkin returns for unknown types.
 		foreach ( KeyValuePair<Skin.AttachmentKeyTuple, Attachment> attachment in removeTarget.Attachments )
 		{
 			if ( !target.Attachments.ContainsKey( attachment.Key ) )
@@ -197,7 +202,7 @@ public class Skinner : MonoBehaviour
 
 			if ( target.Attachments[attachment.Key] == attachment.Value )
 			{
-				if ( defaultSkin.Attachments.ContainsKey( attachment.Key ) )
+				if ( defaultSkin != null && defaultSkin.Attachments.ContainsKey( attachment.Key ) )
 				{
 					target.Attachments[attachment.Key] = defaultSkin.Attachments[attachment.Key];
 				}

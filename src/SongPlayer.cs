@@ -145,9 +145,14 @@ public class SongPlayer : MonoBehaviour
 
 		for ( int i = 0; i < layers.Count; i++ )
 		{
-			// RequestAudioSource can return null when the pool is full of equal or higher priority
-			// sources, which would throw on SetClip.
+			// RequestAudioSource returns null when the pool is off or full of equal or higher priority
+			// sources; the pool then stays full, so this layer and the ones after it are left out.
 			AudioSourceController layerPlayer = SoundGroupDatabase.Instance.GetSoundGroup( songGroup.Mixer ).RequestAudioSource( priority );
+			if ( layerPlayer == null )
+			{
+				break;
+			}
+
 			layerPlayer.SetClip( layers[i] );
 			layerPlayer.Loop = true;
 
@@ -181,8 +186,9 @@ public class SongPlayer : MonoBehaviour
 
 	public void PlaySingle( int layer )
 	{
-		// Extra layers start only while layer 0 plays, and then jump to its Time to stay in sync.
-		if ( layer != 0 && !GetMasterLayer().IsPlaying() )
+		// Extra layers start only while layer 0 plays, and then jump to its Time to stay in sync. A
+		// layer left without a source does not play.
+		if ( layer >= layerPlayers.Count || layer != 0 && !GetMasterLayer().IsPlaying() )
 		{
 			return;
 		}
@@ -242,7 +248,7 @@ public class SongPlayer : MonoBehaviour
 
 	public bool IsPlaying(int layer)
 	{
-		return layerPlayers[layer].IsPlaying();
+		return layer < layerPlayers.Count && layerPlayers[layer].IsPlaying();
 	}
 
 	public void SetPitch( float pitch )

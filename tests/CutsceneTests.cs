@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -159,6 +160,33 @@ public class CutsceneTests
         Assert.True(fade.color.a < 1f);
         EngineHost.RunSeconds(0.5f);
         Assert.True(scene.transform.Find("Fade") == null);
+        Harness.AssertNoFaults();
+    }
+
+    [Fact]
+    public void AnAnimationOnTrack1KeepsPlayingAndNothingPlaysBeforeTheFirstAnimation()
+    {
+        Harness.Reset();
+        GameObject rig = new GameObject("Rig");
+        rig.SetActive(false);
+        SkeletonAnimation skeleton = rig.AddComponent<SkeletonAnimation>();
+        GameAnimation anim = rig.AddComponent<GameAnimation>();
+        Harness.Set(anim, "skeletonAnimation", skeleton);
+        Harness.Set(anim, "animationProperties", new List<AnimationParameters> {
+            new AnimationParameters { Type = eAnimations.Run, Name = "run", AdditiveAnimationType = eAnimations.Hurt },
+            new AnimationParameters { Type = eAnimations.Hurt, Name = "blink", Track = 1 },
+            new AnimationParameters { Type = eAnimations.Idle, Name = "idle" } });
+        rig.SetActive(true);
+        Assert.False(anim.IsPlaying());
+
+        // Hurt keeps the default additive type (Stop): it plays on track 1, as Run's additive or alone; Idle empties track 1.
+        Assert.True(anim.PlayAnimation(eAnimations.Run));
+        Assert.Equal("blink", skeleton.AnimationState.GetCurrent(1).Animation?.Name);
+        Assert.True(anim.PlayAnimation(eAnimations.Idle));
+        Assert.Null(skeleton.AnimationState.GetCurrent(1).Animation);
+        Assert.True(anim.PlayAnimation(eAnimations.Hurt));
+        Assert.Equal("blink", skeleton.AnimationState.GetCurrent(1).Animation?.Name);
+        Assert.True(anim.IsPlaying());
         Harness.AssertNoFaults();
     }
 }

@@ -80,6 +80,33 @@ public class SkinTests
         Harness.AssertNoFaults();
     }
 
+    [Fact]
+    public void RemovingAnUnmappedSkinOrASkinFromASkeletonWithoutDefaultChangesNothingElse()
+    {
+        Harness.Reset();
+        Skinner skinner = Harness.Instantiate<SkinTester>("G4/SkinTester").GetComponent<Skinner>();
+        Skeleton skeleton = Artwork(skinner.gameObject);
+        // The tester's list maps no tranquilizer gloves.
+        skinner.RemoveSkin(eSkinnerSkinType.TranquilizerGloves);
+        Press(KeyCode.J);
+        Assert.Equal(new[] { "kiddanger_jetboots", "body", "hands", "kiddanger_securitypockets" }, Worn(skeleton));
+
+        // A skeleton with no skin when the Skinner wakes: removed pieces are dropped, not put back.
+        GameObject bare = new GameObject("Bare");
+        bare.SetActive(false);
+        SkeletonAnimation rig = bare.AddComponent<SkeletonAnimation>();
+        rig.Skeleton.SetSkin((Skin)null);
+        Skinner bareSkinner = bare.AddComponent<Skinner>();
+        Harness.Set(bareSkinner, "skins", Harness.Get<SkinEnumPair[]>(skinner, "skins"));
+        Harness.Set(bareSkinner, "skeletonAnimation", rig);
+        bare.SetActive(true);
+        rig.Skeleton.Data.FindSkin("kiddanger_jetboots").Attachments[new Skin.AttachmentKeyTuple(0, "feet")] = new Attachment("kiddanger_jetboots");
+        bareSkinner.AddSkin(eSkinnerSkinType.JetBoots);
+        bareSkinner.RemoveSkin(eSkinnerSkinType.JetBoots);
+        Assert.Empty(Harness.Get<Skin>(bareSkinner, "customSkin").Attachments);
+        Harness.AssertNoFaults();
+    }
+
     static void Press(KeyCode key)
     {
         EngineHost.PressKey(key);

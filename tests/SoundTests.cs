@@ -100,6 +100,26 @@ public class SoundTests
     }
 
     [Fact]
+    public void ASongWithMoreLayersThanTheMusicPoolPlaysTheLayersItGets()
+    {
+        AudioClip[] layers = Enumerable.Range(0, 9).Select(i => Clip("Layer" + i, 60f)).ToArray();
+        GameMode gameMode = LevelHarness.Play(eGameDatabaseLevels.level_prehistory01, eGameDatabaseCharacters.character_kiddanger, level =>
+        {
+            SongGroup group = level.MusicPlayer.SongGroup;
+            group.songLayers = layers;
+            group.timeBasedLayers = new[] { new TimeBasedLayer { timeToPlay = 0.99f, layerToPlay = 8 } };
+            Harness.Set(level.MusicPlayer, "songGroup", group);
+        });
+
+        // The Music group pools 8 sources: the last layer gets none and is left out, its time-based start too.
+        Assert.True(Source(eSoundGroup.Music, layers[0]).isPlaying);
+        Assert.True(EngineHost.RunUntil(() => gameMode.GameState.Timer.TimeLeft < 120f * 0.98f, 600));
+        Assert.False(gameMode.MusicPlayer.IsPlaying(8));
+        Assert.True(gameMode.MusicPlayer.IsPlaying());
+        Harness.AssertNoFaults();
+    }
+
+    [Fact]
     public void LoadFadesStopsAndUnmutesEveryGroupButMasterAndStingers()
     {
         Harness.Boot();
