@@ -43,6 +43,9 @@ public class CompositeEntryAction : EntryActionClip {
 
 	public override void Reset() {
 		this.currentActionIndex = 0;
+		for(int i = 0; i < entryActions.Length; ++i) {
+			entryActions[i].Reset();
+		}
 	}
 
 }

@@ -40,10 +40,13 @@ public class CompositeIdleAction : IdleActionClip {
 	}
 
 	/// <summary>
-	/// Only the index is reset. The children keep their own state unless they are reset elsewhere.
+	/// Resets the index and each child, so a second run plays every child again.
 	/// </summary>
 	public override void Reset() {
 		this.currentActionIndex = 0;
+		for(int i = 0; i < idleActions.Length; ++i) {
+			idleActions[i].Reset();
+		}
 	}
 
 }

@@ -664,7 +664,7 @@ public class RevisedBossNode : MonoBehaviour
         float minBound = right.MapBounds.min.x;
         // The right tilemap's origin is set so its local min X lands on the left one's world max
         // X.
-        float targetPosition = maxBound + minBound;
+        float targetPosition = maxBound - minBound;
 
         right.transform.position = new Vector3(targetPosition, offsetHeight, left.transform.position.z);
     }

@@ -132,6 +132,47 @@ public class BossTests
         Harness.AssertNoFaults();
     }
 
+    [Fact]
+    public void BossPlacesTheNextTilemapAgainstTheEndOfTheLastOne()
+    {
+        // A1's cells start at grid x -4, so its origin goes 4 units past A0's right edge (x 20).
+        CreativeSpore.SuperTilemapEditor.Tilemap next = null;
+        LevelHarness.Play("G6/Boss", eGameDatabaseLevels.level_prehistoryBoss, eGameDatabaseCharacters.character_kiddanger, level =>
+        {
+            next = level.transform.Find("ChunkA/A1").GetComponent<CreativeSpore.SuperTilemapEditor.Tilemap>();
+            Harness.Set(next, "m_minGridX", -4);
+        });
+        Assert.True(EngineHost.RunUntil(() => next.gameObject.activeSelf, 1200));
+        Assert.Equal(20f, next.transform.position.x + next.MapBounds.min.x, 3);
+        Harness.AssertNoFaults();
+    }
+
+    [Fact]
+    public void CompositeEntryRunsItsChildrenAgainAfterAReset()
+    {
+        Harness.Reset();
+        EngineHost.RunFrame();
+        CompositeEntryAction composite = (CompositeEntryAction)ScriptableObject.CreateInstance(typeof(CompositeEntryAction));
+        Harness.Set(composite, "entryActions", new EntryActionClip[] { (EntryActionClip)ScriptableObject.CreateInstance(typeof(InterpolateToActionClip)) });
+        composite.EntryTarget = new GameObject("Goal").transform;
+        Transform minion = new GameObject("Minion").transform;
+
+        // Each run glides the minion from x -4 to the goal over a second, a 60th of the way in its first frame.
+        for (int run = 0; run < 2; run++)
+        {
+            minion.position = new Vector3(-4f, 0f, 0f);
+            composite.Reset();
+            composite.UpdateAction(minion);
+            Assert.InRange(minion.position.x, -4f, -3.9f);
+            for (int frame = 0; frame < 60 && !composite.IsComplete(minion); frame++)
+            {
+                composite.UpdateAction(minion);
+            }
+            Assert.True(composite.IsComplete(minion));
+            Assert.Equal(Vector3.zero, minion.position);
+        }
+    }
+
     /// <summary>Boots and plays the boss level of the first world, its scene built from G6/Boss.</summary>
     static GameMode Play(eGameDatabaseCharacters character)
     {
