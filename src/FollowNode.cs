@@ -110,6 +110,10 @@ public class FollowNode : MonoBehaviour
     {
         set
         {
+            if(target != null)
+            {
+                target.OnPostUpdate -= PostTargetUpdate;
+            }
             target = value;
             if (target != null && target.Movement != null)
             {

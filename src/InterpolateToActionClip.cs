@@ -14,9 +14,9 @@ public class InterpolateToActionClip : EntryActionClip {
 
 	public override void UpdateAction(Transform target) {
 
-		// A position with x exactly 0 is read as not yet captured, so a start at x = 0 is captured
-		// again on later frames.
-		if(originalPosition.x == 0.0f) {
+		// The start is captured on the first frame of a run, before any time has passed, so a
+		// start at x = 0 is kept like any other.
+		if(currentTime == 0.0f) {
 			originalPosition = target.transform.position;
 		}
 
