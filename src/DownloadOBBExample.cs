@@ -222,7 +222,7 @@ public class DownloadObbExample : MonoBehaviour
             Debug.Log("waiting mainPath " + mainPath);
         } while (mainPath == null);
 
-        // Prevents a second WWW load if LoadLevel runs again.
+        // Prevents a second WWW load if LoadLevel runs again before this one fails.
         if (!downloadStarted)
         {
             downloadStarted = true;
@@ -231,10 +231,12 @@ public class DownloadObbExample : MonoBehaviour
             www = WWW.LoadFromCacheOrDownload(uri, 0);
             yield return www;
 
-            // On error only a log is written and no scene load starts.
+            // On error the flags are cleared, so Update finds the file again and retries the load.
             if (www.error != null)
             {
                 Debug.Log("wwww error " + www.error);
+                downloadStarted = false;
+                sceneLoading = false;
             }
             else
             {

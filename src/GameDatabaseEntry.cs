@@ -222,11 +222,13 @@ public abstract class GameDatabaseEntry
     {
         int emblemCount = 0;
         WorldGameDatabaseEntry worldEntry = GameDatabase.Instance.GetWorld(world);
+
+        // As in IsEmblemCountMet, a character with no emblem record counts 0 instead of failing the
+        // lookup.
+        playerProfile.GetData().LevelEmblems.AddIfNotPresent(character, new EmblemFlags());
     
         foreach (LevelGameDatabaseEntry levelEntry in worldEntry.Levels)
         {
-            // This indexer has no add-if-missing step, so a character with no emblem record throws
-            // here.
             if (playerProfile.GetData().LevelEmblems[character].ContainsKey(levelEntry.ID))
             {
                 emblemCount += playerProfile.GetData().LevelEmblems[character].CountEmblemsSet(levelEntry.ID);

@@ -216,6 +216,8 @@ public class GameMode : MonoBehaviour
 
     private Dictionary<eScene, bool> sceneLoadDictionary = new Dictionary<eScene, bool>();
 
+    private bool levelInfoDataLoaded = false;
+
     protected virtual void Awake()
     {
         // The object survives scene loads because the level's scenes are loaded after it exists.
@@ -764,7 +766,7 @@ public class GameMode : MonoBehaviour
     private void OnSceneLoadedLevelManager()
     {
         // The same readiness check also runs when the level manager finishes loading, not only on
-        // each scene load.
+        // each scene load; the level data is still set up only once.
         CheckConditionForLoadingLevel();
     }
 
@@ -786,8 +788,9 @@ public class GameMode : MonoBehaviour
             }
         }
 
-        if (isReady)
+        if (isReady && !levelInfoDataLoaded)
         {
+            levelInfoDataLoaded = true;
             LoadLevelInfoData();
         }
     }
@@ -893,10 +896,13 @@ public class GameMode : MonoBehaviour
     {
         for (int li = 0; li < levelInfos.Count; ++li)
         {
-            // Should have already validated in RegisterToEndZones
+            // Empty slots were skipped in RegisterToEndZones, so they are skipped here too.
             for (int ez = 0; ez < levelInfos[li].LevelEndZones.Count; ++ez)
             {
-                levelInfos[li].LevelEndZones[ez].OnPlayerReachesEndZone -= OnPlayerReachedEndZone;
+                if (levelInfos[li].LevelEndZones[ez] != null)
+                {
+                    levelInfos[li].LevelEndZones[ez].OnPlayerReachesEndZone -= OnPlayerReachedEndZone;
+                }
             }
         }
     }

@@ -176,8 +176,12 @@ public class GameState
         // default 1.0.
         Time.timeScale = originalTimeScale;
 
-        // Restarts the timer that OnGamePause stopped.
-        timer.Start();
+        // Restarts the timer that OnGamePause stopped, but only when resuming into play, so the
+        // countdown does not run it (see OnStartGame).
+        if (stateMachine.CurrentState == eGameState.InProgress)
+        {
+            timer.Start();
+        }
     }
 
     #endregion

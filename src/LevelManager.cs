@@ -257,7 +257,7 @@ public sealed class LevelManager : MonoBehaviour
 
     /// <summary>
     /// Waits until the load reaches 0.9, the point where an async load with activation held back
-    /// stops, and only then allows activation. The routine returns before activation completes.
+    /// stops, then allows activation and waits until the scene is active.
     /// </summary>
     private IEnumerator LoadSceneRoutine(eScene sceneEnum, LoadSceneMode loadSceneMode)
     {
@@ -276,6 +276,7 @@ public sealed class LevelManager : MonoBehaviour
         }
 
         asyncOp.allowSceneActivation = true;
+        yield return asyncOp;
     }
 
     /// <summary>

@@ -67,7 +67,7 @@ public class PlayerInfo
     }
 
     /// <summary>
-    /// Refunds the full price even if the power-up was rewarded.
+    /// Refunds the price, except for a rewarded power-up, which was free.
     /// </summary>
     public void RemovePowerup(eGameDatabasePowerups powerupType)
     {
@@ -76,7 +76,10 @@ public class PlayerInfo
         if (powerups.ContainsKey(popwerupDbEntry.ID))
         {
             powerups.Remove(popwerupDbEntry.ID);
-            profile.GetData().CoinsCollected += popwerupDbEntry.GetPrice();
+            if (!UpsightRewardController.Instance.IsPowerupRewarded(powerupType))
+            {
+                profile.GetData().CoinsCollected += popwerupDbEntry.GetPrice();
+            }
         }
     }
 

@@ -23,8 +23,10 @@ public static class PlayerProfileManager
             profiles[i].ClearProfile();
         }
 
-        //save no profiles
+        //save no profiles, and forget them in memory too
         PlayerPrefs.SetString(ProfilesTag, string.Empty);
+        profiles.Clear();
+        profileNames.Clear();
     }
 
     public static PlayerProfile GetPlayerProfile(string name)
@@ -64,9 +66,8 @@ public static class PlayerProfileManager
 
         for (int i = 0; i < profileNames.Count; i++)
         {
-            // Names already in the list are not added again, but each call here adds another
-            // profile object to the list.
-            CreatePlayerProfile(profileNames[i]);
+            // A name that already has a profile object keeps it; only missing ones are created.
+            GetPlayerProfile(profileNames[i]);
         }
     }
 

@@ -295,12 +295,12 @@ public class SaveData
     public void RewardCoins(int aRewardAmount)
     {
         // This writes the field directly, so OnCoinAmountChanged does not fire here; listeners get
-        // the requested reward, not the clamped change. With 9990 coins a reward of 50 stores 9999
-        // but reports 50.
+        // the clamped change. With 9990 coins a reward of 50 stores 9999 and reports 9.
+        int previousCoins = coinsCollected;
         coinsCollected = Mathf.Clamp(CoinsCollected + aRewardAmount, 0, 9999);
         if (onCoinsRewarded != null)
         {
-            onCoinsRewarded(aRewardAmount);
+            onCoinsRewarded(coinsCollected - previousCoins);
         }
     }
 }

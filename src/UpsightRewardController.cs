@@ -75,9 +75,11 @@ public class UpsightRewardController : MonoBehaviour
 
 	private void OnEnable()
 	{
+		GameMode.OnLevelComplete += OnGameEnded;
 	}
 	private void OnDisable()
 	{
+		GameMode.OnLevelComplete -= OnGameEnded;
 	}
 
 	public void RequestReward(string aRewardScope)

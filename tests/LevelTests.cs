@@ -45,4 +45,22 @@ public class LevelTests
         Assert.Equal("5", Harness.Get<Text>(gameMode.MainHUD, "coinText").text);
         Harness.AssertNoFaults();
     }
+
+    [Fact]
+    public void TheLevelIsSetUpOnceAfterAllItsScenesAreLoaded()
+    {
+        bool backgroundLoaded = false, loadedAtComplete = false;
+        string background = GameDatabase.Instance.GetLevel(eGameDatabaseLevels.level_prehistory01).AuxiliaryScenes[0];
+        LevelHarness.Load(eGameDatabaseLevels.level_prehistory01, eGameDatabaseCharacters.character_kiddanger, levelInfo =>
+        {
+            EngineHost.RegisterSceneBuilder(background, scene => backgroundLoaded = true);
+            LevelManager.OnLevelLoadingComplete += () => loadedAtComplete = backgroundLoaded;
+        });
+
+        Assert.True(loadedAtComplete);
+        Assert.Single(Object.FindObjectsOfType<PlayerHUD>());
+        Assert.Single(Object.FindObjectsOfType<PlayerController>());
+        Assert.Equal(2, Object.FindObjectsOfType<Camera>().Length);
+        Harness.AssertNoFaults();
+    }
 }

@@ -96,4 +96,16 @@ public class PauseTests
         Assert.Contains(Harness.Log, line => line.Contains("levelResult=Abandon"));
         Harness.AssertNoFaults();
     }
+
+    [Fact]
+    public void QuittingALevelWhoseEndZoneListHasAnEmptySlotLeavesCleanly()
+    {
+        GameMode gameMode = LevelHarness.Play(eGameDatabaseLevels.level_prehistory01, eGameDatabaseCharacters.character_kiddanger, levelInfo => levelInfo.LevelEndZones.Add(null));
+        gameMode.MainHUD.PauseGame();
+        gameMode.PauseController.OnGameQuit();
+        Assert.True(EngineHost.RunUntil(() => !LevelManager.Instance.IsLoadingLevel(), 3000));
+
+        Assert.Equal("LevelSelect", SceneManager.GetActiveScene().name);
+        Harness.AssertNoFaults();
+    }
 }

@@ -82,6 +82,29 @@ public class RewardTests
         Assert.True(player.HasPowerup(powerup_magnet));
         Assert.Equal(0, Data.CoinsCollected);
         Assert.False(UpsightRewardController.Instance.IsPowerupRewarded(powerup_shield));
+
+        // Taking the free powerup back refunds nothing.
+        player.RemovePowerup(powerup_magnet);
+        Assert.False(player.HasPowerup(powerup_magnet));
+        Assert.Equal(0, Data.CoinsCollected);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void AGrantedPowerupIsFreeForOneGameOnly()
+    {
+        GameMode gameMode = LevelHarness.Play(eGameDatabaseLevels.level_prehistory01, eGameDatabaseCharacters.character_kiddanger);
+        Rewards();
+        Grant("shield_reward");
+        Assert.True(UpsightRewardController.Instance.IsPowerupRewarded(powerup_shield));
+
+        LevelHarness.Player.Pawn.transform.position = new Vector3(136, 0.5f, 0);
+        Assert.True(EngineHost.RunUntil(() => gameMode.GameState.StateMachine.CurrentState == eGameState.EndAnimation, 300));
+        gameMode.SendMessage("GoToWaitingToPostGame");
+        EngineHost.RunFrame();
+
+        Assert.Equal(eGameState.WaitingPostGame, gameMode.GameState.StateMachine.CurrentState);
+        Assert.False(UpsightRewardController.Instance.IsPowerupRewarded(powerup_shield));
         NoExceptions();
     }
 }

@@ -316,4 +316,13 @@ public class SelectScreenTests
         Assert.Contains(GameDatabase.Instance.GetCharacter(character_captainman).GetSaveID(), Saved().DatabaseEntryUnlocks);
         NoExceptions();
     }
+
+    [Fact]
+    public void AWorldEmblemUnlockCountsNoEmblemsForACharacterWithoutAnEmblemRecord()
+    {
+        Harness.Boot();
+        Data.LevelEmblems.Remove(character_kiddanger);
+        Assert.True(Entry("worldEmblem", "{'unlockType':'UnlockByWorldEmblem','worldCondition':'world_western','emblemAmount':1}").IsLocked(Profile));
+        Assert.Empty(Data.UnviewedDatabaseEntryUnlocks);
+    }
 }

@@ -63,6 +63,11 @@ public class StartupTests
         Application.Quit();
         EngineHost.PersistentDataPath = EngineHost.PersistentDataPath;
         Assert.Equal(string.Empty, PlayerPrefs.GetString("PROFILES"));
+
+        // After the clear a profile starts afresh, and only its name is listed.
+        PlayerProfile again = PlayerProfileManager.GetPlayerProfile("profile0");
+        Assert.NotSame(loaded, again);
+        Assert.Equal(new[] { "profile0" }, JsonConvert.DeserializeObject<string[]>(PlayerPrefs.GetString("PROFILES")));
     }
 
     [Fact]
