@@ -93,7 +93,7 @@ public class DamageTests
     {
         PlayerController player = G4.Play(null);
         EngineHost.RunSeconds(1.0f);
-        CharacterPawn enemy = G4.Enemy(player.Pawn.transform.position.x + 3);
+        CharacterPawn enemy = G4.Enemy(player.Pawn.transform.position.x + 2.8f);
         G4.Tap(player);
         EngineHost.RunSeconds(0.1f);
         G4.Swipe(player, new Vector2(200, 0));

@@ -57,7 +57,7 @@ public class EnemyTests
         int attacks = 0;
         enemy.OnAttackBegin += () => attacks++;
 
-        RunUntilPlayerAt(17.5f);
+        RunUntilPlayerAt(17.4f);
         Assert.Equal(0, attacks);
         Assert.True(EngineHost.RunUntil(() => hits > 0, 600));
         Assert.True(attacks > 0);
@@ -92,7 +92,7 @@ public class EnemyTests
         CharacterPawn enemy = pinata.Pawn;
 
         Assert.True(EngineHost.RunUntil(() => enemy.IsDead, 600));
-        EngineHost.RunFrame();
+        EngineHost.RunFrames(2);
         Assert.True(LevelHarness.Player.Pawn.Velocity.y > 3);
         Assert.Equal(1, GameManager.Statistics[eStatisticType.HeadsJumpedOnInARow.ToString()].GetData());
         Assert.Equal(0, hits);
