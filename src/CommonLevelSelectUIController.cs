@@ -174,8 +174,8 @@ public class CommonLevelSelectUIController
     private void OnEnable( )
     {
         UpsightRewardController.Instance.OnCoinRewardReceived += OnCoinRewardReceived;
-        // Check if we're trying to jump straight to the level select state, but the specified world has no
-        // more than one level, as the tutorial world, whose level is played from its own button.
+        // Check if we're trying to jump straight to the level select state, but the specified world does not
+        // have any valid levels.
         if ( startupState == eLevelSelectState.LEVEL )
         {
             int numValidLevels =
